@@ -1,0 +1,273 @@
+using System;
+using System.IO;
+using System.Collections;
+using UnityEngine;
+public class SaveWav : MonoBehaviour {
+	//save bar values
+	public static float progress = 0;
+	//Save button
+	public GameObject SBtn;
+	//Saved text
+	public GameObject SaveTxt;
+	//Save path text
+	public GameObject savepath;
+	//audio header
+	const int headerSize = 44;
+	//fill in emty audio
+	const int bufferSize = 2048;
+	//rate
+	private int pintOutputRate;
+	//writer for file
+	private FileStream fileStream = null;
+
+	private string pathOut;
+	private string path2;
+	private string name;
+	private string filename = string.Empty;
+
+	void Start ()
+	{
+		string destination =  System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyMusic), Application.productName);
+		//check if destination is exists
+		if(!Directory.Exists(destination))
+			Directory.CreateDirectory(destination);
+	}
+
+	//converts a record and writes it to a file
+	public void Save (AudioClip clip)
+	{
+		SBtn.GetComponent<UISprite>().spriteName = "player_save_pressed@3x";
+		SBtn.GetComponent<BoxCollider>().enabled = false;
+		
+		string savePath = string.Empty;
+		try {
+			//add to path filename
+			if (!savePath.ToLower().EndsWith (".wav")) {
+				//Add file name
+				savePath += System.DateTime.Now.ToString ("rec_MM-dd-yy_hh-mm-ss") + ".wav";
+				pathOut = savePath;
+			}
+			//combine path
+			path2 = CombinePath (savePath);
+			if (path2 != "null") {
+				StartCoroutine (SaveAudioFileRoutine(clip, path2));
+			}
+			// This runs as soon as the coroutine starts; the file is still being written over
+			// later frames.
+			SBtn.GetComponent<UISprite> ().spriteName = "player_save@3x";
+			SBtn.GetComponent<BoxCollider> ().enabled = true;
+		}
+		catch{
+		}
+		
+	}
+
+	private string CombinePath (string path)
+	{
+		//combine parth with full file name
+		Debug.Log (path);
+		name = path;
+		//We need get path for custom android devices
+		//extSdCard/
+		if (Directory.Exists ("/storage/extSdCard/")) {
+			filename = "/storage/extSdCard/";
+			filename += "music/";
+		}
+		//storage/sdcard0/
+		if (Directory.Exists ("/storage/sdcard0/")) {
+			filename = "/storage/sdcard0/";
+			filename += "music/";
+		}
+		//storage/sdcard1/
+		if (Directory.Exists ("/storage/sdcard1/")) {
+			filename = "/storage/sdcard1/";
+			filename += "music/";
+		}
+		//sdcard/
+		if (Directory.Exists ("/sdcard/")) {
+			filename = "/sdcard/";
+			filename += "music/";
+		}
+
+		//default path
+		if (filename == string.Empty) {
+			filename = Application.persistentDataPath;
+			Directory.CreateDirectory(filename + "/music/");
+			filename += "/music/";
+			if (!Directory.Exists (filename)) {
+				Directory.CreateDirectory (filename);
+			}
+		}
+		path = Path.Combine (filename, name);
+		// Cleared so the next call probes the storage roots again instead of reusing this path.
+		filename = string.Empty;
+		// Ensures the music folder exists for the card roots, which are not created above.
+		string details = System.IO.Directory.GetParent(path).FullName;
+		if(!Directory.Exists(details))
+			Directory.CreateDirectory(details);
+		return path;
+	}
+
+	private string GetAndroidMemoryCardPath ()
+	{
+		if (Directory.Exists ("/storage/extSdCard/")) {
+			return "/storage/extSdCard/";
+		}
+		else if (Directory.Exists ("/storage/sdcard0/")) {
+			return "/storage/sdcard0/";
+		} else if (Directory.Exists ("/sdcard/"))
+		{
+			return "/sdcard/";
+		}
+		else {
+			// GetAndroidMemoryCardPath returns the first match in a different order and returns
+			// empty when no root exists.
+			return string.Empty;
+		}
+	}
+	
+	private IEnumerator SaveAudioFileRoutine(AudioClip clip, string path)
+	{
+		//header
+		//16 bit samples
+		//32 bit length
+		pintOutputRate = clip.frequency;
+		// A 44-byte header with length 0 is written first so samples start at offset 44; it is
+		// rewritten once the size is known.
+		try {
+			//create a stream
+			fileStream = new FileStream (path, FileMode.Create);
+			//create a audiofile
+			WriteHeader(0);
+		}
+		catch(IOException e) {
+			Debug.LogException(e);
+		}
+		int position = 0;
+		// total counts interleaved values over all channels; GetData takes its offset in frames,
+		// hence position / channels.
+		int total = (int)(clip.samples * clip.channels);
+		while (position < total)
+		{
+			float[] buffer;
+			// The last chunk is shortened so GetData does not read past the clip end.
+			if(position > total - bufferSize) {
+				buffer = new float[total - position];
+			} else {
+				buffer = new float[bufferSize];
+			}
+			//get data from clip
+			clip.GetData(buffer, position / clip.channels);
+			//convert to byte and write to file
+			ConvertAndWrite(buffer);
+			//add position
+			position += bufferSize;
+			//Update save bar
+			if (((int)(1000f * ((float)(position) / total)) % 20 == 0))
+			{
+				// Example: position 2048, total 204800 gives 100 × (40960 + 2048) / 204800 = 21%,
+				// clamped to 0–100.
+				progress = Mathf.Clamp((float)(100 * (40960 + position)) / (float)total, 0.0f, 100.0f);
+				savepath.GetComponent<UILabel>().text = "Progress: " + Mathf.Floor(progress) + "%";
+				// The routine yields only when the per-mille value is a multiple of 20; other
+				// chunks are written in the same frame.
+				yield return null;
+			}
+		}
+		long length = fileStream.Length;
+		fileStream.Position = 0;
+		// The header is rewritten with the full file length, e.g. 1000 data bytes give length
+		// 1044, RIFF size 1036 and data size 1000.
+		WriteHeader (length);
+		if (fileStream != null) {
+			fileStream.Close();
+		}
+		SaveComplete(path);
+	}
+	
+	//close button
+	public void SaveComplete(string path)
+	{
+		// SBtn must carry a SaveBtn component.
+		SBtn.GetComponent<SaveBtn> ().Close();
+	}
+	//write data
+	private void ConvertAndWrite(float[] dataSource) {
+		//data
+		Int16[] intData = new Int16[dataSource.Length * 2];
+		Byte[] bytesData = new Byte[dataSource.Length * 2];
+		//convert to 16 bit
+		int rescaleFactor = 32767;
+		for(int i = 0; i < dataSource.Length; i++)
+		{
+			// Scales floats in -1..1 to signed 16-bit PCM.
+			intData[i] = (short)(dataSource[i] * rescaleFactor);
+			Byte[] byteArr = new Byte[2];
+			byteArr = BitConverter.GetBytes(intData[i]);
+			byteArr.CopyTo(bytesData, i * 2);
+		}
+		fileStream.Write(bytesData, 0, bytesData.Length);
+	}
+	
+	private void WriteHeader(Int64 length = 0) {
+		//Header
+		fileStream.Seek(0, SeekOrigin.Begin);
+		//wav header
+		byte[] riff = System.Text.Encoding.UTF8.GetBytes("RIFF");
+		fileStream.Write(riff, 0, 4);
+		
+		// RIFF size excludes the "RIFF" tag and this size field itself, 8 bytes.
+		byte[] chunkSize = BitConverter.GetBytes(length - 8);
+		fileStream.Write(chunkSize, 0, 4);
+		
+		byte[] wave = System.Text.Encoding.UTF8.GetBytes("WAVE");
+		fileStream.Write(wave, 0, 4);
+		
+		byte[] fmt = System.Text.Encoding.UTF8.GetBytes("fmt ");
+		fileStream.Write(fmt, 0, 4);
+		
+		// 16 is the fmt chunk size for PCM, and audio format 1 is PCM.
+		byte[] subChunk1 = BitConverter.GetBytes(16);
+		fileStream.Write(subChunk1, 0, 4);
+		
+		UInt16 two = 2;
+		UInt16 one = 1;
+		
+		byte[] audioFormat = BitConverter.GetBytes(one);
+		fileStream.Write(audioFormat, 0, 2);
+		
+		// The header always declares 2 channels and 16 bits, whatever clip.channels is.
+		byte[] numChannels = BitConverter.GetBytes(two);
+		fileStream.Write(numChannels, 0, 2);
+		
+		byte[] sampleRate = BitConverter.GetBytes(pintOutputRate);
+		fileStream.Write(sampleRate, 0, 4);
+		
+		// byteRate = rate × 2 channels × 2 bytes, e.g. 44100 × 4 = 176400.
+		byte[] byteRate = BitConverter.GetBytes(pintOutputRate * 4);
+		// sampleRate * bytesPerSample*number of channels, here 44100*2*2
+		fileStream.Write(byteRate, 0, 4);
+		
+		UInt16 blockAlign = 4;
+		byte[] blockAlignBytes = BitConverter.GetBytes(blockAlign);
+		fileStream.Write(blockAlignBytes, 0, 2);
+		
+		UInt16 bitsPerSample = 16;
+		byte[] bitsPerSampleBytes = BitConverter.GetBytes(bitsPerSample);
+		fileStream.Write(bitsPerSampleBytes, 0, 2);
+		
+		byte[] datastring = System.Text.Encoding.UTF8.GetBytes("data");
+		fileStream.Write(datastring, 0, 4);
+		
+		// Data size is the file length minus the 44-byte header.
+		byte[] subChunk2 = BitConverter.GetBytes(length - headerSize);
+		fileStream.Write(subChunk2, 0, 4);
+	}
+	
+	public float GetEstimatedWavSizeMB(AudioClip clip)
+	{
+		// This reads the attached AudioSource clip, not the argument, at 2 bytes per value with no
+		// header, e.g. 44100 × 2 × 2 / 1048576 ≈ 0.17 MB.
+		return (GetComponent<AudioSource>().clip.samples * GetComponent<AudioSource>().clip.channels * 2) / 1024f / 1024f;
+	}
+}
