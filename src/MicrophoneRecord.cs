@@ -62,7 +62,7 @@ public class MicrophoneRecord : MonoBehaviour {
 
 	//write clip to file
 	void SaveClip() {
-		
+		GetComponent<SavWav>().Save(clip, string.Empty);
 	}
 
 	//start microphone record

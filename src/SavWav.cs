@@ -23,6 +23,7 @@ public class SavWav : MonoBehaviour {
 
 	const int bufferSize = 1024*2;
 	int pintOutputRate;
+	int channels;
 	FileStream fileStream;
 	
 
@@ -66,6 +67,7 @@ public class SavWav : MonoBehaviour {
 	IEnumerator  SaveAudioFileRoutine(AudioClip clip, string path) {			
 
 		pintOutputRate = clip.frequency;
+		channels = clip.channels;
 
  
 
@@ -164,25 +166,24 @@ public class SavWav : MonoBehaviour {
 		
 		Byte[] subChunk1 = BitConverter.GetBytes(16);
 		this.fileStream.Write(subChunk1, 0, 4);
-		// The header declares PCM (format 1), 2 channels and 16 bits per sample.
-		UInt16 two = 2;
+		// The header declares PCM (format 1), the clip's channels and 16 bits per sample.
 		UInt16 one = 1;
 		
 		Byte[] audioFormat = BitConverter.GetBytes(one);
 		this.fileStream.Write(audioFormat, 0, 2);
 		
-		Byte[] numChannels = BitConverter.GetBytes(two);
+		Byte[] numChannels = BitConverter.GetBytes((UInt16)channels);
 		this.fileStream.Write(numChannels, 0, 2);
 		
 		Byte[] sampleRate = BitConverter.GetBytes(pintOutputRate);
 		this.fileStream.Write(sampleRate, 0, 4);
 		
-		// Byte rate is rate × 2 channels × 2 bytes, so 44100 Hz gives 176400.
-		Byte[] byteRate = BitConverter.GetBytes(pintOutputRate * 4);
+		// Byte rate is rate × channels × 2 bytes, so 44100 Hz mono gives 88200.
+		Byte[] byteRate = BitConverter.GetBytes(pintOutputRate * channels * 2);
 		
 		this.fileStream.Write(byteRate, 0, 4);
 		
-		UInt16 blockAlign = (ushort) (4);
+		UInt16 blockAlign = (ushort) (channels * 2);
 		Byte[] blockAlignBytes = BitConverter.GetBytes(blockAlign);
 		this.fileStream.Write(blockAlignBytes, 0, 2);
 		

@@ -17,6 +17,7 @@ public class SaveWav : MonoBehaviour {
 	const int bufferSize = 2048;
 	//rate
 	private int pintOutputRate;
+	private int channels;
 	//writer for file
 	private FileStream fileStream = null;
 
@@ -132,6 +133,7 @@ public class SaveWav : MonoBehaviour {
 		//16 bit samples
 		//32 bit length
 		pintOutputRate = clip.frequency;
+		channels = clip.channels;
 		// A 44-byte header with length 0 is written first so samples start at offset 44; it is
 		// rewritten once the size is known.
 		try {
@@ -230,25 +232,23 @@ public class SaveWav : MonoBehaviour {
 		byte[] subChunk1 = BitConverter.GetBytes(16);
 		fileStream.Write(subChunk1, 0, 4);
 		
-		UInt16 two = 2;
 		UInt16 one = 1;
 		
 		byte[] audioFormat = BitConverter.GetBytes(one);
 		fileStream.Write(audioFormat, 0, 2);
 		
-		// The header always declares 2 channels and 16 bits, whatever clip.channels is.
-		byte[] numChannels = BitConverter.GetBytes(two);
+		// The header declares the clip's channels and 16 bits.
+		byte[] numChannels = BitConverter.GetBytes((UInt16)channels);
 		fileStream.Write(numChannels, 0, 2);
 		
 		byte[] sampleRate = BitConverter.GetBytes(pintOutputRate);
 		fileStream.Write(sampleRate, 0, 4);
 		
-		// byteRate = rate × 2 channels × 2 bytes, e.g. 44100 × 4 = 176400.
-		byte[] byteRate = BitConverter.GetBytes(pintOutputRate * 4);
-		// sampleRate * bytesPerSample*number of channels, here 44100*2*2
+		// byteRate = rate × channels × 2 bytes, e.g. 44100 × 2 × 2 = 176400 for stereo.
+		byte[] byteRate = BitConverter.GetBytes(pintOutputRate * channels * 2);
 		fileStream.Write(byteRate, 0, 4);
 		
-		UInt16 blockAlign = 4;
+		UInt16 blockAlign = (UInt16)(channels * 2);
 		byte[] blockAlignBytes = BitConverter.GetBytes(blockAlign);
 		fileStream.Write(blockAlignBytes, 0, 2);
 		

@@ -5,10 +5,10 @@ using UnityEngine;
 public static class Tools  // Extension Class
 {
     /// <summary>
-    /// c is a struct passed by value, so the new colour assigned here never reaches the caller. The
-    /// hex must have at least six digits after removing "#", e.g. "#FF8000" gives 255, 128, 0.
+    /// The colour is set on the caller's variable. The hex must have at least six digits after
+    /// removing "#", e.g. "#FF8000" gives 255, 128, 0.
     /// </summary>
-    public static void HexToColor(this Color c, string hex)
+    public static void HexToColor(this ref Color c, string hex)
     {
         hex = hex.Replace("#", string.Empty);
         int v = int.Parse(hex.Substring(0, 2), NumberStyles.AllowHexSpecifier);

@@ -477,8 +477,8 @@ namespace SoundCloud
             {
             }
             /// <summary>
-            /// Builds the multipart form only; the form is never sent within this method. A missing
-            /// file throws from ReadAllBytes.
+            /// Posts the track as a multipart form to the API with the access token. A missing file
+            /// throws from ReadAllBytes.
             /// </summary>
             public void Upload(string filePath, string trackName)
             {
@@ -486,6 +486,7 @@ namespace SoundCloud
                 var form = new WWWForm();
                 form.AddField("title", trackName);
                 form.AddBinaryData("asset_data", System.IO.File.ReadAllBytes(filePath));
+                new WWW("https://api.soundcloud.com/tracks?oauth_token=" + AccessToken, form);
             }
         }
 

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The wave's component beside its LineRenderer; StartWave enables it.
+/// </summary>
+public class WaveRenderer : MonoBehaviour {
+}
