@@ -54,11 +54,11 @@ public class Delay : SoundEffect {
 		if (effectEnabled) {
 			// The read position trails the write position by delaySamples.
 			delayReader = delayWriter - delaySamples;
-			if (delayReader < 0) delayReader += bufferSize - 1;
+			if (delayReader < 0) delayReader += bufferSize;
 			
 			indexCurrent = delayReader;
 			indexPrevious = delayReader - 1;
-			if (indexPrevious < 0) indexPrevious += bufferSize - 1;
+			if (indexPrevious < 0) indexPrevious += bufferSize;
 			
 			dataCurrent_l = buffer_l[indexCurrent];
 			dataCurrent_r = buffer_r[indexCurrent];
