@@ -1,12 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The loop's play button, on the AudioSource object. A click plays or pauses, and the source
-/// follows the "play" preference every frame, so others can pause it through that preference.
+/// The loop's play button, on the AudioSource object. A click plays or pauses; when the "play"
+/// preference changes the source follows it, so others can pause and resume it through it.
 /// </summary>
 public class play_loop : MonoBehaviour {
 	public bool clic;
 	AudioSource source;
+	int play;
 
 	void Start () {
 		source = GetComponent<AudioSource> ();
@@ -15,11 +16,12 @@ public class play_loop : MonoBehaviour {
 	void OnClick () {
 		if (source.isPlaying) {
 			source.Pause ();
-			PlayerPrefs.SetInt ("play", 0);
+			play = 0;
 		} else {
 			source.Play ();
-			PlayerPrefs.SetInt ("play", 1);
+			play = 1;
 		}
+		PlayerPrefs.SetInt ("play", play);
 	}
 
 	void Update () {
@@ -28,11 +30,13 @@ public class play_loop : MonoBehaviour {
 			clic = false;
 			PlayerPrefs.SetInt ("play", 0);
 		}
-		if (PlayerPrefs.GetInt ("play") == 1 && !source.isPlaying) {
-			source.Play ();
-		}
-		if (PlayerPrefs.GetInt ("play") == 0 && source.isPlaying) {
-			source.Pause ();
+		if (PlayerPrefs.GetInt ("play") != play) {
+			play = PlayerPrefs.GetInt ("play");
+			if (play == 1) {
+				source.Play ();
+			} else {
+				source.Pause ();
+			}
 		}
 	}
 }

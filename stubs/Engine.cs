@@ -97,7 +97,7 @@ namespace UnityEngine
 		}
 
 		public bool activeSelf { get { return active; } }
-		public bool activeInHierarchy { get { return active && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return active && !asset && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive (bool value)
 		{
@@ -267,6 +267,10 @@ namespace UnityEngine
 		// Runs the routine to its first yield at once, like Unity.
 		public Coroutine StartCoroutine (IEnumerator routine)
 		{
+			if (!gameObject.activeInHierarchy) {
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
 			var co = new Coroutine { routine = routine, owner = this };
 			routines.Add(co);
 			Engine.Resume(co);

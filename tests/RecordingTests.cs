@@ -6,19 +6,6 @@ using Xunit;
 
 public class RecordingTests : Scene
 {
-	// Writes a 16-bit PCM mono WAV of a ramp-shaped tone, the host's microphone input.
-	short[] WriteInput (string path, int seconds)
-	{
-		var values = Enumerable.Range(0, seconds * 44100).Select(i => (short)(i % 20000 - 10000)).ToArray();
-		using (var w = new BinaryWriter(File.Create(path))) {
-			w.Write("RIFF".ToCharArray()); w.Write(36 + values.Length * 2); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(values.Length * 2);
-			foreach (var v in values) w.Write(v);
-		}
-		return values;
-	}
-
 	static (int channels, int rate, int byteRate, int blockAlign, short[] data) ReadWav (string path)
 	{
 		var b = File.ReadAllBytes(path);
@@ -26,20 +13,6 @@ public class RecordingTests : Scene
 		for (int i = 0; i < data.Length; i++) data[i] = BitConverter.ToInt16(b, 44 + 2 * i);
 		Assert.Equal(b.Length - 8, BitConverter.ToInt32(b, 4));
 		return (BitConverter.ToInt16(b, 22), BitConverter.ToInt32(b, 24), BitConverter.ToInt32(b, 28), BitConverter.ToInt16(b, 32), data);
-	}
-
-	GameObject Recorder (out SavWav savWav)
-	{
-		var recorder = Obj("Recorder");
-		var saveOn = Obj("SaveOn", recorder);
-		Add<UILabel>(Obj("Status", saveOn));
-		Add<UILabel>(Obj("Path", saveOn));
-		Add<MicrophoneRecord>(recorder);
-		savWav = Add<SavWav>(recorder);
-		savWav.SaveOn = Add<UIWidget>(saveOn);
-		var rec = Obj("REC");
-		Add<RecButton>(rec).microphoneRecord = recorder.GetComponent<MicrophoneRecord>();
-		return rec;
 	}
 
 	[Fact]

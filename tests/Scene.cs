@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,8 @@ public abstract class Scene : IDisposable
 		Application.logMessageReceived -= OnLog;
 		Engine.Reset();
 		Directory.Delete(dir, true);
+		// A script that threw fails the test, whatever it asserted.
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
 	}
 
 	// An object of the scene, under a parent when one is given.
@@ -55,5 +58,32 @@ public abstract class Scene : IDisposable
 		for (int i = 0; i < data.Length; i++) data[i] = 0.5f * (float)Math.Sin(2 * Math.PI * freq * (i / channels) / rate);
 		clip.SetData(data, 0);
 		return clip;
+	}
+
+	// Writes a 16-bit PCM mono WAV of a ramp-shaped tone, the host's microphone input.
+	protected static short[] WriteInput (string path, int seconds)
+	{
+		var values = Enumerable.Range(0, seconds * 44100).Select(i => (short)(i % 20000 - 10000)).ToArray();
+		using (var w = new BinaryWriter(File.Create(path))) {
+			w.Write("RIFF".ToCharArray()); w.Write(36 + values.Length * 2); w.Write("WAVEfmt ".ToCharArray());
+			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
+			w.Write("data".ToCharArray()); w.Write(values.Length * 2);
+			foreach (var v in values) w.Write(v);
+		}
+		return values;
+	}
+
+	protected static GameObject Recorder (out SavWav savWav)
+	{
+		var recorder = Obj("Recorder");
+		var saveOn = Obj("SaveOn", recorder);
+		Add<UILabel>(Obj("Status", saveOn));
+		Add<UILabel>(Obj("Path", saveOn));
+		Add<MicrophoneRecord>(recorder);
+		savWav = Add<SavWav>(recorder);
+		savWav.SaveOn = Add<UIWidget>(saveOn);
+		var rec = Obj("REC");
+		Add<RecButton>(rec).microphoneRecord = recorder.GetComponent<MicrophoneRecord>();
+		return rec;
 	}
 }
