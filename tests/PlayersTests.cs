@@ -266,9 +266,9 @@ public class PlayersTests : Scene
 		Assert.True(a.mute && b.mute);
 		Ad.Interstitial.Close();
 		Assert.False(a.mute || b.mute);
-		Key(KeyCode.LeftAlt);
+		Tap(KeyCode.LeftAlt);
 		Assert.True(a.mute && b.mute);
-		Key(KeyCode.RightAlt);
+		Tap(KeyCode.RightAlt);
 		Assert.False(a.mute || b.mute);
 	}
 }

@@ -49,7 +49,7 @@ public abstract class Scene : IDisposable
 	protected static void Press (GameObject go) { UICamera.Notify(go, "OnPress", true); }
 	protected static void Release (GameObject go) { UICamera.Notify(go, "OnPress", false); }
 
-	protected static void Key (KeyCode key) { Input.SetKey(key, true); Engine.Step(); Input.SetKey(key, false); }
+	protected static void Tap (KeyCode key) { Input.SetKey(key, true); Engine.Step(); Input.SetKey(key, false); }
 
 	protected static AudioClip Tone (float seconds, int channels = 1, int rate = 44100, float freq = 440f)
 	{
