@@ -398,7 +398,13 @@ namespace UnityEngine
 			bool more;
 			try { more = co.routine.MoveNext(); }
 			catch (Exception e) { Debug.LogException(e); more = false; }
-			if (!more || co.done) { co.done = true; co.owner.routines.Remove(co); return; }
+			if (!more || co.done) {
+				co.done = true;
+				co.owner.routines.Remove(co);
+				// A routine waiting for this one goes on at once.
+				foreach (var waiter in co.owner.routines.Where(w => w.waitFor == co).ToList()) { waiter.frame = -1; Resume(waiter); }
+				return;
+			}
 			object y = co.routine.Current;
 			if (y is WaitForSeconds w) co.wakeTime = Time.time + w.seconds;
 			else if (y is Coroutine inner) co.waitFor = inner;
