@@ -193,7 +193,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T> () { return gameObject.GetComponent<T>(); }
-		public Component GetComponent (Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T> () { return gameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInParent<T> () { return gameObject.GetComponentInParent<T>(); }
 		public void SendMessage (string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
@@ -225,7 +224,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class Coroutine
@@ -290,7 +288,6 @@ namespace UnityEngine
 		static object pendingLevel;
 		public static string[] levels = new string[0];
 		public static bool quitRequested;
-		public static event Action<int> levelLoaded;
 
 		internal static IEnumerable<Component> Components ()
 		{
@@ -346,7 +343,6 @@ namespace UnityEngine
 				Clear();
 				Application.loadedLevel = level is int i ? i : Array.IndexOf(levels, (string)level);
 				Application.loadedLevelName = level is string s ? s : (Application.loadedLevel >= 0 && Application.loadedLevel < levels.Length ? levels[Application.loadedLevel] : "");
-				if (levelLoaded != null) levelLoaded(Application.loadedLevel);
 			}
 		}
 

@@ -34,29 +34,22 @@ public class UIRect : MonoBehaviour
 	public class AnchorPoint
 	{
 		public Transform target;
-		public float relative;
-		public int absolute;
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint();
-	public AnchorPoint bottomAnchor = new AnchorPoint();
-	public AnchorPoint topAnchor = new AnchorPoint();
 
-	// Anchors all four sides to the target's edges.
+	// Anchors the sides to the target.
 	public void SetAnchor (Transform t)
 	{
-		leftAnchor = new AnchorPoint { target = t, relative = 0f };
-		rightAnchor = new AnchorPoint { target = t, relative = 1f };
-		bottomAnchor = new AnchorPoint { target = t, relative = 0f };
-		topAnchor = new AnchorPoint { target = t, relative = 1f };
+		leftAnchor = new AnchorPoint { target = t };
+		rightAnchor = new AnchorPoint { target = t };
 	}
 }
 
 public class UIWidget : UIRect
 {
 	public int width = 100;
-	public int height = 100;
 	public float alpha = 1f;
 }
 

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
 		public WWW (string url) : this(url, null) { }
