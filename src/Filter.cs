@@ -76,7 +76,7 @@ public class Filter {
 			case FilterMode.HighPass:
 				return x - damping * v1 - v2;
 			case FilterMode.BandPass:
-				// Unity gain at the cutoff without resonance.
+				// Gain 1 at the cutoff without resonance.
 				return Mathf.Sqrt(2f) * v1;
 			default:
 				return v2;
