@@ -1,5 +1,6 @@
-// The example host: does the engine's part for the recorder and the preset browser, then quits on Escape.
+// The example host: does the engine's part for the recording screen and takes typed commands.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -9,81 +10,61 @@ class Program
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "music-app-example");
 		Directory.CreateDirectory(Application.persistentDataPath);
-		// The microphone is the WAV file given, else a two-second tone written here.
-		Microphone.inputFile = args.Length > 0 ? args[0] : Tone(Path.Combine(Application.persistentDataPath, "mic.wav"));
+		// The microphone is the WAV file given; with none there is no device.
+		if (args.Length > 0) Microphone.inputFile = args[0];
 
-		// The recorder: MicrophoneRecord and SavWav on one object, its labels, and the REC button.
-		var recorder = new GameObject("Recorder");
+		// The recording screen: the main camera with Main (and Exit on Escape), the REC object with
+		// RecButton, MicrophoneRecord, SavWav and its AudioSource, and SavWav's widget with its two labels.
+		var camera = new GameObject("Main Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<Main>();
+		camera.AddComponent<Exit>();
 		var saveOn = new GameObject("SaveOn");
-		saveOn.transform.SetParent(recorder.transform);
 		new GameObject("Status").AddComponent<UILabel>().transform.SetParent(saveOn.transform);
 		new GameObject("Path").AddComponent<UILabel>().transform.SetParent(saveOn.transform);
-		var microphone = recorder.AddComponent<MicrophoneRecord>();
-		recorder.AddComponent<SavWav>().SaveOn = saveOn.AddComponent<UIWidget>();
 		var rec = new GameObject("REC");
-		rec.AddComponent<RecButton>().microphoneRecord = microphone;
+		rec.AddComponent<AudioSource>();
+		rec.AddComponent<SavWav>().SaveOn = saveOn.AddComponent<UIWidget>();
+		rec.AddComponent<RecButton>().microphoneRecord = rec.AddComponent<MicrophoneRecord>();
 		Frames(1);
-		Click(rec);
-		Frames(90);
-		Click(rec);
-		Frames(10);
-		Console.WriteLine("Recorded 1.5 s: " + saveOn.transform.GetChild(0).GetComponent<UILabel>().text + " (" + Application.persistentDataPath + ")");
 
-		// The preset browser: a scroll view, its grid and the row prefab.
-		var view = new GameObject("View");
-		view.AddComponent<UIPanel>().width = 300;
-		view.AddComponent<UIScrollView>();
-		var grid = new GameObject("Grid");
-		grid.transform.SetParent(view.transform);
-		grid.AddComponent<UIGrid>();
-		var row = Engine.Prefab(new GameObject("Row"));
-		row.AddComponent<UISprite>();
-		row.AddComponent<Name_press_preset>();
-		new GameObject("Label").AddComponent<UILabel>().transform.SetParent(row.transform);
-		var browser = new GameObject("Browser").AddComponent<ScrollchildPreset>();
-		browser.Pare_nt = grid;
-		browser.prefab = row;
-		Frames(2);
-		foreach (var pick in new[] { "Winds", "Trumpet" }) {
-			Console.WriteLine("Rows: " + string.Join(", ", Labels(grid)));
-			foreach (Transform t in grid.transform)
-				if (t.GetComponentInChildren<UILabel>().text == pick) UICamera.Notify(t.gameObject, "OnPress", false);
-			Frames(2);
+		Console.WriteLine("Commands: click NAME, press NAME, release NAME, key KEYCODE, wait SECONDS, quit");
+		string line;
+		while (!Engine.quitRequested && (line = Console.ReadLine()) != null) {
+			var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) continue;
+			if (words[0] == "quit") break;
+			string arg = words.Length > 1 ? words[1] : "";
+			var go = GameObject.Find(arg);
+			switch (words[0]) {
+			case "click":
+			case "press":
+			case "release":
+				if (!go) { Console.WriteLine("No object " + arg); break; }
+				if (words[0] != "release") UICamera.Notify(go, "OnPress", true);
+				if (words[0] != "press") UICamera.Notify(go, "OnPress", false);
+				if (words[0] == "click") UICamera.Notify(go, "OnClick", null);
+				break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(arg, true, out key)) { Console.WriteLine("No key " + arg); break; }
+				Input.SetKey(key, true);
+				Frames(1);
+				Input.SetKey(key, false);
+				break;
+			case "wait":
+				float seconds;
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Console.WriteLine("No time " + arg); break; }
+				Frames((int)Math.Round(seconds * 64));
+				break;
+			default:
+				Console.WriteLine("Unknown command " + words[0]);
+				break;
+			}
 		}
-		Console.WriteLine("Preset: " + Key.style);
-
-		new GameObject("Exit").AddComponent<Exit>();
-		Input.SetKey(KeyCode.Escape, true);
-		Frames(1);
-		Console.WriteLine("Escape pressed, quit: " + Engine.quitRequested);
+		Console.WriteLine(saveOn.transform.GetChild(0).GetComponent<UILabel>().text);
 	}
 
-	static void Frames (int n) { for (int i = 0; i < n; i++) Engine.Step(1f / 60f); }
-
-	static void Click (GameObject go)
-	{
-		UICamera.Notify(go, "OnPress", true);
-		UICamera.Notify(go, "OnPress", false);
-		UICamera.Notify(go, "OnClick", null);
-	}
-
-	static string[] Labels (GameObject grid)
-	{
-		var labels = new string[grid.transform.childCount];
-		for (int i = 0; i < labels.Length; i++) labels[i] = grid.transform.GetChild(i).GetComponentInChildren<UILabel>().text;
-		return labels;
-	}
-
-	// A 16-bit PCM mono WAV of a 440 Hz tone.
-	static string Tone (string path)
-	{
-		using (var w = new BinaryWriter(File.Create(path))) {
-			int n = 2 * 44100;
-			w.Write("RIFF".ToCharArray()); w.Write(36 + n * 2); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(n * 2);
-			for (int i = 0; i < n; i++) w.Write((short)(8000 * Math.Sin(2 * Math.PI * 440 * i / 44100)));
-		}
-		return path;
-	}
+	// 64 frames a second: the frame time is exact in a float, so timed spans add up exactly.
+	static void Frames (int n) { for (int i = 0; i < n; i++) Engine.Step(1f / 64f); }
 }
