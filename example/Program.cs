@@ -35,11 +35,11 @@ class Program
 			if (words.Length == 0) continue;
 			if (words[0] == "quit") break;
 			string arg = words.Length > 1 ? words[1] : "";
-			var go = GameObject.Find(arg);
 			switch (words[0]) {
 			case "click":
 			case "press":
 			case "release":
+				var go = GameObject.Find(arg);
 				if (!go) { Console.WriteLine("No object " + arg); break; }
 				if (words[0] != "release") UICamera.Notify(go, "OnPress", true);
 				if (words[0] != "press") UICamera.Notify(go, "OnPress", false);
