@@ -38,7 +38,7 @@ public class SaveBtn : MonoBehaviour {
         SavePath = SaveTxtPanel.transform.GetChild(0).GetChild(1).GetComponent<UILabel>();
     }
     /// <summary>
-    /// Disabling the collider ignores further clicks. The fade is reset and the panel forced fully
+    /// Disabling the collider ignores further clicks until stoppressed turns it back on. The fade is reset and the panel forced fully
     /// opaque before it is shown again.
     /// </summary>
     public void OnClickActive()
@@ -54,6 +54,10 @@ public class SaveBtn : MonoBehaviour {
         Go();
         CancelInvoke("stoppressed");
         Invoke("stoppressed", 0.8f);
+    }
+    void stoppressed()
+    {
+        GetComponent<BoxCollider>().enabled = true;
     }
     void Go()
     {

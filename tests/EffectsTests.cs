@@ -29,18 +29,15 @@ public class EffectsTests
 		return output;
 	}
 
-	class Through : SoundEffect
+	// A FilterEffect with its cutoff at 0.1 (2400 Hz at 48000 Hz).
+	static FilterEffect Through (Filter.FilterMode mode, Filter.FilterOrder order, float resonance = 0)
 	{
-		readonly Filter f;
-		public Through (Filter.FilterMode mode, Filter.FilterOrder order, float resonance = 0)
-		{
-			f = new Filter();
-			f.SetFilterMode(mode);
-			f.SetFilterOrder(order);
-			f.SetCutoff(0.1f);
-			f.SetResonance(resonance);
-		}
-		public override void NextSample (ref float l, ref float r) { l = r = f.Process(l); }
+		var fx = new FilterEffect { effectEnabled = true };
+		fx.SetFilterMode(mode);
+		fx.SetFilterOrder(order);
+		fx.SetCutoff(0.1f);
+		fx.SetResonance(resonance);
+		return fx;
 	}
 
 	const Filter.FilterOrder Second = Filter.FilterOrder.Second_12db_oct, Fourth = Filter.FilterOrder.Fourth_24db_oct;
@@ -188,33 +185,40 @@ public class EffectsTests
 	[Fact]
 	public void FilterLowHighAndBandPassKeepTheirBands ()
 	{
-		Assert.InRange(Level(new Through(Filter.FilterMode.LowPass, Second), 240), 0.99f, 1.01f);
-		Assert.True(Level(new Through(Filter.FilterMode.LowPass, Second), 19200) < 0.05f);
-		Assert.True(Level(new Through(Filter.FilterMode.HighPass, Second), 240) < 0.01f);
-		Assert.InRange(Level(new Through(Filter.FilterMode.HighPass, Second), 12000), 0.95f, 1.01f);
-		Assert.InRange(Level(new Through(Filter.FilterMode.BandPass, Second), 2400), 0.99f, 1.01f);
-		Assert.True(Level(new Through(Filter.FilterMode.BandPass, Second), 240) < 0.15f);
-		Assert.True(Level(new Through(Filter.FilterMode.BandPass, Second), 19200) < 0.15f);
+		Assert.InRange(Level(Through(Filter.FilterMode.LowPass, Second), 240), 0.99f, 1.01f);
+		Assert.True(Level(Through(Filter.FilterMode.LowPass, Second), 19200) < 0.05f);
+		Assert.True(Level(Through(Filter.FilterMode.HighPass, Second), 240) < 0.01f);
+		Assert.InRange(Level(Through(Filter.FilterMode.HighPass, Second), 12000), 0.95f, 1.01f);
+		Assert.InRange(Level(Through(Filter.FilterMode.BandPass, Second), 2400), 0.99f, 1.01f);
+		Assert.True(Level(Through(Filter.FilterMode.BandPass, Second), 240) < 0.15f);
+		Assert.True(Level(Through(Filter.FilterMode.BandPass, Second), 19200) < 0.15f);
 	}
 
 	[Fact]
 	public void FilterOfHigherOrderCutsMore ()
 	{
+		// Two octaves above the cutoff, each 6 dB/oct pole takes off about 12 dB more.
 		float last = 1f;
 		foreach (Filter.FilterOrder order in Enum.GetValues(typeof(Filter.FilterOrder))) {
-			float level = Level(new Through(Filter.FilterMode.LowPass, order), 9600);
-			Assert.True(level < last * 0.6f, order + ": " + level);
+			float level = Level(Through(Filter.FilterMode.LowPass, order), 9600);
+			Assert.True(level < last * 0.3f, order + ": " + level);
 			last = level;
 		}
 	}
 
 	[Fact]
+	public void FilterEffectKeepsItsChannelsApart ()
+	{
+		Assert.All(Impulse(Through(Filter.FilterMode.LowPass, Fourth), 4800, true), v => Assert.Equal(0f, v));
+	}
+
+	[Fact]
 	public void FilterResonancePeaksAtTheCutoff ()
 	{
-		float atCutoff = Level(new Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 2400);
+		float atCutoff = Level(Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 2400);
 		Assert.True(atCutoff > 2f);
-		Assert.True(atCutoff > Level(new Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 1200));
-		Assert.True(atCutoff > Level(new Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 4800));
-		Assert.InRange(Level(new Through(Filter.FilterMode.LowPass, Fourth), 2400), 0.45f, 0.55f);
+		Assert.True(atCutoff > Level(Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 1200));
+		Assert.True(atCutoff > Level(Through(Filter.FilterMode.LowPass, Fourth, 0.8f), 4800));
+		Assert.InRange(Level(Through(Filter.FilterMode.LowPass, Fourth), 2400), 0.45f, 0.55f);
 	}
 }

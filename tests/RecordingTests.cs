@@ -109,6 +109,9 @@ public class RecordingTests : Scene
 		Assert.True(panel.GetComponent<UIPanel>().alpha < 1f);
 		Seconds(1.1f);
 		Assert.False(panel.activeSelf);
+		// The button takes clicks again once its pressed state has ended.
+		Assert.True(button.GetComponent<BoxCollider>().enabled);
+		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]

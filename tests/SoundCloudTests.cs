@@ -73,6 +73,7 @@ public class SoundCloudTests : Scene
 	{
 		Assert.Equal("https://api.soundcloud.com/tracks/101", client.Resolve("https://soundcloud.com/anna/first-light"));
 		Assert.Equal("https://api.soundcloud.com/playlists/55", client.Resolve("https://soundcloud.com/anna/sets/late-mix"));
+		Assert.Equal("", client.Resolve("https://soundcloud.com/nobody/nothing"));
 	}
 
 	[Fact]

@@ -510,11 +510,12 @@ namespace SoundCloud
         }
 
         /// <summary>
-        /// Returns the Location header of the resolve redirect, not the response body; when no
-        /// redirect occurs this is whatever Location the last request left behind.
+        /// Returns the Location header of the resolve redirect, not the response body; empty when
+        /// no redirect occurs.
         /// </summary>
         public string Resolve(string url)
         {
+            Request.ResponseLocation = string.Empty;
             Request.GetRequest("https://api.soundcloud.com/resolve", "url=" + url + "&client_id=" + ClientId);
             return Request.ResponseLocation;
         }
