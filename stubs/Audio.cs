@@ -90,6 +90,21 @@ namespace UnityEngine
 		}
 	}
 
+	// What is heard: the mix of the playing, unmuted sources' samples just before their time, times their volume.
+	public static class AudioListener
+	{
+		public static void GetOutputData (float[] samples, int channel)
+		{
+			Array.Clear(samples, 0, samples.Length);
+			foreach (var s in Engine.Components().OfType<AudioSource>().Where(s => s.isPlaying && !s.mute && s.gameObject.activeInHierarchy)) {
+				int n = samples.Length, first = (int)(s.time * s.clip.frequency) - n, ch = s.clip.channels;
+				var data = new float[n * ch];
+				s.clip.GetData(data, Math.Max(0, first));
+				for (int i = Math.Max(0, -first); i < n; i++) samples[i] += data[(i + Math.Min(0, first)) * ch + Math.Min(channel, ch - 1)] * s.volume;
+			}
+		}
+	}
+
 	public static class AudioSettings
 	{
 		public static int outputSampleRate = 48000;

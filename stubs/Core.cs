@@ -145,7 +145,13 @@ namespace UnityEngine
 	}
 
 	public class BoxCollider : Behaviour { }
-	public class LineRenderer : Behaviour { }
+	public class LineRenderer : Behaviour
+	{
+		Vector3[] points = new Vector3[0];
+		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
+		public void SetPosition (int index, Vector3 position) { points[index] = position; }
+		public Vector3 GetPosition (int index) { return points[index]; }
+	}
 
 	public static class GUI
 	{

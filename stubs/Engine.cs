@@ -310,7 +310,7 @@ namespace UnityEngine
 			var live = Behaviours();
 			foreach (var mb in live)
 				if (!mb.started && Runs(mb)) { mb.started = true; Message(mb, "Start"); }
-			foreach (var mb in live) if (Runs(mb)) Message(mb, "Update");
+			foreach (var mb in live) if (mb.started && Runs(mb)) Message(mb, "Update");
 			foreach (var mb in live) {
 				foreach (var inv in mb.invokes.Where(i => i.Value <= Time.time + 1e-5f).ToList()) {
 					mb.invokes.Remove(inv);

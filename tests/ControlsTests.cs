@@ -256,15 +256,31 @@ public class ControlsTests : Scene
 	}
 
 	[Fact]
-	public void StartWaveTurnsTheWaveOn ()
+	public void StartWaveTurnsOnTheWaveWhichDrawsWhatPlays ()
 	{
 		var wave = Obj("Wave");
-		Add<WaveRenderer>(wave).enabled = false;
-		Add<LineRenderer>(wave).enabled = false;
+		var renderer = Add<WaveRenderer>(wave);
+		renderer.enabled = false;
+		renderer.channel = 1;
+		var line = Add<LineRenderer>(wave);
+		line.enabled = false;
 		wave.SetActive(false);
 		Add<StartWave>(Obj("Start")).Wave_1 = wave;
 		Frames(1);
-		Assert.True(wave.activeSelf && wave.GetComponent<WaveRenderer>().enabled && wave.GetComponent<LineRenderer>().enabled);
+		Assert.True(wave.activeSelf && renderer.enabled && line.enabled);
+		// A stereo clip whose right channel is a ramp: the line shows the ramp's last samples.
+		var source = Add<AudioSource>(Obj("Track"));
+		source.clip = AudioClip.Create("ramp", 44100, 2, 44100, false, false);
+		source.clip.SetData(Enumerable.Range(0, 88200).Select(i => i % 2 == 0 ? 0.5f : i / 2 % 1000 / 1000f).ToArray(), 0);
+		source.Play();
+		Frames(1);
+		int end = (int)(source.time * 44100);
+		Assert.Equal(256, line.positionCount);
+		Assert.Equal(Enumerable.Range(end - 256, 256).Select(f => f % 1000 / 1000f), Enumerable.Range(0, 256).Select(i => line.GetPosition(i).y));
+		Assert.Equal(1f, line.GetPosition(255).x);
+		source.Stop();
+		Frames(1);
+		Assert.All(Enumerable.Range(0, 256), i => Assert.Equal(0f, line.GetPosition(i).y));
 	}
 
 	[Fact]
