@@ -38,8 +38,8 @@ public class SaveBtn : MonoBehaviour {
         SavePath = SaveTxtPanel.transform.GetChild(0).GetChild(1).GetComponent<UILabel>();
     }
     /// <summary>
-    /// Disabling the collider ignores further clicks until stoppressed turns it back on. The fade is reset and the panel forced fully
-    /// opaque before it is shown again.
+    /// Disabling the collider ignores further clicks until stoppressed turns it back on. The fade
+    /// is reset and the panel forced fully opaque before it is shown again.
     /// </summary>
     public void OnClickActive()
     {
