@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's audio: clips, sources on the frame clock, the output rate, and a microphone read from a WAV file.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -80,10 +81,16 @@ namespace UnityEngine
 		public void Pause () { isPlaying = false; }
 		public void Stop () { isPlaying = false; mTime = 0; }
 
+		// The sources that play: playing, on an active object.
+		internal static IEnumerable<AudioSource> Playing ()
+		{
+			return Engine.Components().OfType<AudioSource>().Where(s => s.isPlaying && s.gameObject.activeInHierarchy);
+		}
+
 		// The playback clock: time runs with the frames and the source stops at the clip's end.
 		internal static void Advance (float deltaTime)
 		{
-			foreach (var s in Engine.Components().OfType<AudioSource>().Where(s => s.isPlaying && s.gameObject.activeInHierarchy)) {
+			foreach (var s in Playing()) {
 				s.mTime += deltaTime;
 				if (s.mTime >= s.mClip.length) s.Stop();
 			}
@@ -96,7 +103,7 @@ namespace UnityEngine
 		public static void GetOutputData (float[] samples, int channel)
 		{
 			Array.Clear(samples, 0, samples.Length);
-			foreach (var s in Engine.Components().OfType<AudioSource>().Where(s => s.isPlaying && !s.mute && s.gameObject.activeInHierarchy)) {
+			foreach (var s in AudioSource.Playing().Where(s => !s.mute)) {
 				int n = samples.Length, first = (int)(s.time * s.clip.frequency) - n, ch = s.clip.channels;
 				var data = new float[n * ch];
 				s.clip.GetData(data, Math.Max(0, first));
