@@ -49,8 +49,8 @@ public class Distortion : SoundEffect {
 				return Mathf.Clamp(value, -(0.51f - _gain/2f), (0.51f - _gain/2f))/((0.51f - _gain/2f)*2f);
 			case DistortionMode.Logarithmic:
 				float k = 1.1f + 100f*_gain;
-                // Dividing by log_k 2 makes ±1 map to ±1 and 0 map to 0.
-                return Mathf.Sign(value)*Mathf.Log(1f+Mathf.Abs(value), k)/Mathf.Log(2f, k);
+                // log_k(1 + (k−1)|x|) maps ±1 to ±1 and 0 to 0; a larger k bends harder.
+                return Mathf.Sign(value)*Mathf.Log(1f+(k-1f)*Mathf.Abs(value), k);
 			default:
 				return 0f;
 		}

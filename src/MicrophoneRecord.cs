@@ -42,7 +42,8 @@ public class MicrophoneRecord : MonoBehaviour {
 	//cut record
 	void TrimClip() {
 		/// Create a new shorter audio clip and name it appropriately
-		int length = (int)((clip.samples / clip.length) * recordingTime);
+		/// (the device stops at the clip's end, so no more than the clip is kept)
+		int length = (int)((clip.samples / clip.length) * Mathf.Min(recordingTime, clip.length));
 		
 		/// Create a temporary buffer for the samples//////////
 		float[] data = new float[length];

@@ -46,7 +46,7 @@ public class SavWav : MonoBehaviour {
 		// A path without .wav gets a timestamped name appended, so names differ from one second to
 		// the next.
 		if (!path.ToLower().EndsWith(".wav")){
-			path = path +  System.DateTime.Now.ToString("rec_MM-dd-yy_hh-mm-ss")+".wav";}
+			path = path +  System.DateTime.Now.ToString("rec_MM-dd-yy_HH-mm-ss")+".wav";}
                
         // Relative paths land in the app folder, while Path.Combine returns a rooted path
         // unchanged.
@@ -79,12 +79,14 @@ public class SavWav : MonoBehaviour {
 				WriteHeader(0);
 			} catch (System.IO.IOException e) {
 				Debug.LogException(e);
+				yield break;
 			}	
 			
 			 
 			int position = 0;
 			// Counts interleaved values, so 1000 stereo frames give 2000.
 			int total = (int)clip.samples * clip.channels;
+			try {
 			while (position < total) {	
 				
 				float[] buffer;
@@ -103,7 +105,7 @@ public class SavWav : MonoBehaviour {
 				ConvertAndWrite(buffer);
 				position += bufferSize;
 				if((int)(1000f*position/ total) % 20==0){
-					PathLabel.text= Path.GetFileNameWithoutExtension( path)+"\nProgress: "+Mathf.Clamp( 100*(40960+position)/ (float)total, 0f, 100f).ToString("0")+"%";
+					PathLabel.text= Path.GetFileNameWithoutExtension( path)+"\nProgress: "+Mathf.Clamp( 100f*(40960+position)/ (float)total, 0f, 100f).ToString("0")+"%";
 					yield return null;}
 				
 			}
@@ -112,7 +114,10 @@ public class SavWav : MonoBehaviour {
 			this.fileStream.Position = 0;
 			
 			WriteHeader(streamLength);
-			if (this.fileStream != null) this.fileStream.Close();
+			} finally {
+				// Closed even when a write throws.
+				if (this.fileStream != null) this.fileStream.Close();
+			}
 
 		SaveComplete (path);
 		yield return null;
@@ -125,6 +130,11 @@ public class SavWav : MonoBehaviour {
 		Debug.Log ("Export to wav completed!");
 		StatusLabel.text = ("Done! Saved to App Folder");
 
+	}
+
+	// A save stopped part-way still holds its file.
+	void OnDestroy () {
+		if (this.fileStream != null) this.fileStream.Close();
 	}
 	
 	void ConvertAndWrite(float[] dataSource) {
@@ -202,6 +212,6 @@ public class SavWav : MonoBehaviour {
 	
 	public float GetEstimatedWavSizeMB(AudioClip clip) {
 		// For example, 60 s of stereo at 44100 Hz is 10584000 bytes, about 10.1 MB.
-		return GetComponent<AudioSource>().clip.samples * GetComponent<AudioSource>().clip.channels * 2 / 1024f / 1024f ;
+		return clip.samples * clip.channels * 2 / 1024f / 1024f ;
 	}
 }

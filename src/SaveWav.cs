@@ -37,6 +37,8 @@ public class SaveWav : MonoBehaviour {
 	//converts a record and writes it to a file
 	public void Save (AudioClip clip)
 	{
+		// A save still being written holds the stream; this press is left to it.
+		if (fileStream != null) return;
 		SBtn.GetComponent<UISprite>().spriteName = "player_save_pressed@3x";
 		SBtn.GetComponent<BoxCollider>().enabled = false;
 		
@@ -45,7 +47,7 @@ public class SaveWav : MonoBehaviour {
 			//add to path filename
 			if (!savePath.ToLower().EndsWith (".wav")) {
 				//Add file name
-				savePath += System.DateTime.Now.ToString ("rec_MM-dd-yy_hh-mm-ss") + ".wav";
+				savePath += System.DateTime.Now.ToString ("rec_MM-dd-yy_HH-mm-ss") + ".wav";
 				pathOut = savePath;
 			}
 			//combine path
@@ -58,7 +60,8 @@ public class SaveWav : MonoBehaviour {
 			SBtn.GetComponent<UISprite> ().spriteName = "player_save@3x";
 			SBtn.GetComponent<BoxCollider> ().enabled = true;
 		}
-		catch{
+		catch(Exception e){
+			Debug.LogException(e);
 		}
 		
 	}
@@ -142,13 +145,18 @@ public class SaveWav : MonoBehaviour {
 			//create a audiofile
 			WriteHeader(0);
 		}
-		catch(IOException e) {
+		catch(Exception e) {
 			Debug.LogException(e);
+			if (fileStream != null) fileStream.Close();
+			fileStream = null;
+			savepath.GetComponent<UILabel>().text = "Save failed";
+			yield break;
 		}
 		int position = 0;
 		// total counts interleaved values over all channels; GetData takes its offset in frames,
 		// hence position / channels.
 		int total = (int)(clip.samples * clip.channels);
+		try {
 		while (position < total)
 		{
 			float[] buffer;
@@ -169,7 +177,7 @@ public class SaveWav : MonoBehaviour {
 			{
 				// Example: position 2048, total 204800 gives 100 × (40960 + 2048) / 204800 = 21%,
 				// clamped to 0–100.
-				progress = Mathf.Clamp((float)(100 * (40960 + position)) / (float)total, 0.0f, 100.0f);
+				progress = Mathf.Clamp(100f * (40960 + position) / (float)total, 0.0f, 100.0f);
 				savepath.GetComponent<UILabel>().text = "Progress: " + Mathf.Floor(progress) + "%";
 				// The routine yields only when the per-mille value is a multiple of 20; other
 				// chunks are written in the same frame.
@@ -181,8 +189,11 @@ public class SaveWav : MonoBehaviour {
 		// The header is rewritten with the full file length, e.g. 1000 data bytes give length
 		// 1044, RIFF size 1036 and data size 1000.
 		WriteHeader (length);
-		if (fileStream != null) {
+		}
+		finally {
+			// Closed even when a write throws, and cleared so the next save may start.
 			fileStream.Close();
+			fileStream = null;
 		}
 		SaveComplete(path);
 	}
@@ -192,6 +203,11 @@ public class SaveWav : MonoBehaviour {
 	{
 		// SBtn must carry a SaveBtn component.
 		SBtn.GetComponent<SaveBtn> ().Close();
+	}
+	//a save stopped part-way still holds its file
+	void OnDestroy ()
+	{
+		if (fileStream != null) fileStream.Close();
 	}
 	//write data
 	private void ConvertAndWrite(float[] dataSource) {
@@ -266,8 +282,7 @@ public class SaveWav : MonoBehaviour {
 	
 	public float GetEstimatedWavSizeMB(AudioClip clip)
 	{
-		// This reads the attached AudioSource clip, not the argument, at 2 bytes per value with no
-		// header, e.g. 44100 × 2 × 2 / 1048576 ≈ 0.17 MB.
-		return (GetComponent<AudioSource>().clip.samples * GetComponent<AudioSource>().clip.channels * 2) / 1024f / 1024f;
+		// 2 bytes per value with no header, e.g. 44100 × 2 × 2 / 1048576 ≈ 0.17 MB.
+		return (clip.samples * clip.channels * 2) / 1024f / 1024f;
 	}
 }

@@ -88,6 +88,7 @@ namespace UnityEngine
 		public static float Floor (float f) { return (float)Math.Floor(f); }
 		public static float Log (float f, float p) { return (float)Math.Log(f, p); }
 		public static float Max (float a, float b) { return Math.Max(a, b); }
+		public static float Min (float a, float b) { return Math.Min(a, b); }
 		public static int Min (int a, int b) { return Math.Min(a, b); }
 		public static float Pow (float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Sign (float f) { return f >= 0f ? 1f : -1f; }

@@ -87,12 +87,16 @@ public class EffectsTests
 		var log = new Distortion { effectEnabled = true };
 		log.SetDistortionMode(Distortion.DistortionMode.Logarithmic);
 		log.SetGain(1f);
-		float[] a = new float[4800], b = new float[4800];
+		var soft = new Distortion { effectEnabled = true };
+		soft.SetDistortionMode(Distortion.DistortionMode.Logarithmic);
+		soft.SetGain(0f);
+		float[] a = new float[4800], b = new float[4800], c = new float[4800];
 		for (int i = 0; i < a.Length; i++) {
-			float x = (float)Math.Sin(2 * Math.PI * 100 * i / 48000), r = x, y = x, r2 = x;
+			float x = (float)Math.Sin(2 * Math.PI * 100 * i / 48000), r = x, y = x, r2 = x, z = x, r3 = x;
 			linear.NextSample(ref x, ref r);
 			log.NextSample(ref y, ref r2);
-			a[i] = x; b[i] = y;
+			soft.NextSample(ref z, ref r3);
+			a[i] = x; b[i] = y; c[i] = z;
 		}
 		// A quarter of the way into the cycle the input is 1: clipped to 0.5, bent to 1.
 		Assert.InRange(a[3000], 0.45f, 0.55f);
@@ -100,6 +104,9 @@ public class EffectsTests
 		// Just after a zero crossing the clip is already at its top, the curve not.
 		Assert.InRange(a[2420], 0.45f, 0.55f);
 		Assert.InRange(b[2420], 0.2f, 0.8f);
+		// The gain sets how hard the curve bends: at 0 it stays near the input (0.26).
+		Assert.InRange(c[2420], 0.2f, 0.35f);
+		Assert.True(b[2420] > c[2420] + 0.3f);
 	}
 
 	[Fact]

@@ -34,6 +34,14 @@ public class RecordingTests : Scene
 		Assert.InRange(wav.data.Length, 88190, 88200);
 		for (int i = 0; i < wav.data.Length; i++) Assert.InRange(wav.data[i] - input[i], -1, 1);
 		Assert.Equal("Done! Saved to App Folder", savWav.SaveOn.transform.GetChild(0).GetComponent<UILabel>().text);
+		// Past MAX_REC_TIME the device has stopped: the file keeps the clip's length, no more.
+		File.Delete(file);
+		rec.GetComponent<RecButton>().microphoneRecord.MAX_REC_TIME = 1;
+		Click(rec);
+		Frames(120);
+		Click(rec);
+		Frames(5);
+		Assert.Equal(44100, ReadWav(Directory.GetFiles(dir, "rec_*.wav").Single()).data.Length);
 	}
 
 	[Fact]
@@ -112,6 +120,14 @@ public class RecordingTests : Scene
 		// The button takes clicks again once its pressed state has ended.
 		Assert.True(button.GetComponent<BoxCollider>().enabled);
 		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
+		// A press while a long save is still being written leaves that save to finish alone.
+		File.Delete(file);
+		button.GetComponent<SaveBtn>().playrc.clip = Tone(30f, 2);
+		Click(button);
+		Seconds(0.9f);
+		Click(button);
+		Seconds(3f);
+		Assert.Equal(30 * 44100 * 2, ReadWav(Directory.GetFiles(Path.Combine(dir, "music"), "rec_*.wav").Single()).data.Length);
 	}
 
 	[Fact]
