@@ -516,7 +516,7 @@ namespace SoundCloud
         public string Resolve(string url)
         {
             Request.ResponseLocation = string.Empty;
-            Request.GetRequest("https://api.soundcloud.com/resolve", "url=" + url + "&client_id=" + ClientId);
+            Request.GetRequest("https://api.soundcloud.com/resolve", "url=" + Uri.EscapeDataString(url) + "&client_id=" + ClientId);
             return Request.ResponseLocation;
         }
 
@@ -661,10 +661,8 @@ namespace SoundCloud
                 Debug.LogWarning(raw);
                 return false;
             }
-            // The token runs up to the next "&"; if the token is the last parameter with no "&"
-            // after it, Substring returns empty and AccessToken becomes empty while true is still
-            // returned.
-            AccessToken = Substring(Request.ResponseLocation, "access_token=", "&", 0, StringComparison.OrdinalIgnoreCase);
+            // The token runs up to the next "&", or to the end when it is the last parameter.
+            AccessToken = Substring(Request.ResponseLocation + "&", "access_token=", "&", 0, StringComparison.OrdinalIgnoreCase);
             Debug.Log("User Token received");
             return true;
         }

@@ -55,11 +55,12 @@ namespace SoundCloud
             {
                 var response = (HttpWebResponse)request.GetResponse();
                 location = response.GetResponseHeader("Location");
-
+                response.Close();
             }
             catch (WebException e)
             {
                 Debug.LogWarning(e.Message);
+                if (e.Response != null) e.Response.Close();
             }
             return location;
         }
@@ -98,6 +99,7 @@ namespace SoundCloud
             catch (WebException e)
             {
                 Debug.LogWarning(e.Message);
+                if (e.Response != null) e.Response.Close();
             }
             return json;
         }
@@ -139,7 +141,7 @@ namespace SoundCloud
 // ReSharper disable once AssignNullToNotNullAttribute
             var sr = new StreamReader(rstream);
             var res = sr.ReadToEnd();
-
+            sr.Close();
             return res;
         }
 
