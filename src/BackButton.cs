@@ -100,8 +100,8 @@ public class BackButton : MonoBehaviour
         try
         {
 			if(logEvents) Debug.Log ("Back pressed, action index = " + (onBackPressed.Count - 1));
-			// The flag is set before the action runs and cleared 0.5 s later, so a held Escape key
-			// fires one action, not one per frame.
+			// The flag is set before the action runs and cleared 0.5 s later, so Escape pressed
+			// again within that time fires no second action.
 			wasCalled = true;
             Action temp = onBackPressed [onBackPressed.Count - 1];
 			temp ();
@@ -133,8 +133,8 @@ public class BackButton : MonoBehaviour
     /// </summary>
 	void Update ()
 	{
-		// GetKey stays true every frame while held; wasCalled filters out the repeats.
-		if (Input.GetKey (KeyCode.Escape) && !wasCalled)
+		// GetKeyDown is true only in the frame the key goes down, so a held key is one press.
+		if (Input.GetKeyDown (KeyCode.Escape) && !wasCalled)
 		{
 			ExecuteBackAction ();
 		}

@@ -21,43 +21,43 @@ public class KeyboardManager : MonoBehaviour {
         #if UNITY_STANDALONE_WIN
         if ((Enabled && !InputField.Enabled) || InputField.x >= InputField.max_of_press)
         {
-            if (Input.GetKey(KeyCode.Space))
+            if (Input.GetKeyDown(KeyCode.Space))
             {
 				if(SpacePressed != null) SpacePressed();
             }
-            if (Input.GetKey(KeyCode.S) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.S) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(SavePressed != null) SavePressed();
             }
-            if (Input.GetKey(KeyCode.C) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.C) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(CopyPressed != null) CopyPressed();
             }
-            if (Input.GetKey(KeyCode.X) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.X) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(CutPressed != null) CutPressed();
             }
-            if (Input.GetKey(KeyCode.V) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.V) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(PastePressed != null) PastePressed();
             }
-            if (Input.GetKey(KeyCode.O) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.O) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(OpenPressed != null) OpenPressed();
             }
-            if(Input.GetKey(KeyCode.E) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if(Input.GetKeyDown(KeyCode.E) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(SettingsPressed != null) SettingsPressed();
             }
-            if (Input.GetKey(KeyCode.P) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.P) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(ZoomInPressed != null) ZoomInPressed();
             }
-            if (Input.GetKey(KeyCode.M) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
+            if (Input.GetKeyDown(KeyCode.M) && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)))
             {
 				if(ZoomOutPressed != null) ZoomOutPressed();
             }
-            if(Input.GetKey(KeyCode.Escape))
+            if(Input.GetKeyDown(KeyCode.Escape))
             {
 				if(ExitPressed != null) ExitPressed();
             }

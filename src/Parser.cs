@@ -91,20 +91,19 @@ public class Parser : MonoBehaviour {
 			Debug.LogWarning("MAD TEMPLATE WARNING: No avaliable languages found!");
 			return;
 		}
-		// With several build languages the system language picks from the full languages array,
-		// falling back to "EN".
+		// With several build languages the system language picks one of them, falling back to
+		// "EN".
 		if (build_languages.Count > 1) {
 			Localization.language = "EN";
 			for (int i = 0; i < languages.Length; i++) {
-				if (Application.systemLanguage == sys_languages [i]) {
+				if (Application.systemLanguage == sys_languages [i] && build_languages.Contains(languages [i])) {
 					Localization.language = languages [i];
 					break;
 				}
 			}
 		} else {
-			// The single remaining code must appear in languages, since GetLangIndex returns -1
-			// otherwise.
-			Localization.language = languages[GetLangIndex(build_languages[0])];
+			// The single remaining code is the language, whether or not languages lists it.
+			Localization.language = build_languages[0];
 		}
 	}
 

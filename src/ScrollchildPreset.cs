@@ -96,7 +96,7 @@ public class ScrollchildPreset : MonoBehaviour
             g.GetComponentInChildren<UILabel>().text = preset[i, 0];
             g.GetComponent<UISprite>().leftAnchor = Pare_nt.GetComponentInParent<UIPanel>().leftAnchor;
             g.GetComponent<UISprite>().rightAnchor = Pare_nt.GetComponentInParent<UIPanel>().rightAnchor;
-            prefab.GetComponent<Name_press_preset>().isclone = true;
+            g.GetComponent<Name_press_preset>().isclone = true;
             Pare_nt.GetComponent<UIGrid>().Reposition();
             Pare_nt.GetComponentInParent<UIScrollView>().ResetPosition();
             Pare_nt.GetComponentInParent<UIScrollView>().UpdatePosition();
@@ -128,7 +128,7 @@ public class ScrollchildPreset : MonoBehaviour
             {
                 GameObject g = NGUITools.AddChild(Pare_nt, prefab);
                 g.GetComponent<UISprite>().width = (int)(Pare_nt.GetComponentInParent<UIPanel>().width);
-                prefab.GetComponent<Name_press_preset>().isclone = true;
+                g.GetComponent<Name_press_preset>().isclone = true;
                 g.GetComponentInChildren<UILabel>().text = preset[i, 0];
             }
             // Layout is deferred to LateUpdate so all rows added this frame are positioned in one
@@ -156,7 +156,7 @@ public class ScrollchildPreset : MonoBehaviour
             for (int i = 0; i < max; i++)
             {
                 GameObject g = NGUITools.AddChild(Pare_nt, prefab);
-                g.GetComponent<UISprite>().width = (int)(Pare_nt.GetComponentInParent<UIPanel>().width); prefab.GetComponent<Name_press_preset>().isclone = true;
+                g.GetComponent<UISprite>().width = (int)(Pare_nt.GetComponentInParent<UIPanel>().width); g.GetComponent<Name_press_preset>().isclone = true;
                 // Row 0 is the back entry. Only item rows get special_mark.
                 if (i == 0)
                 {
@@ -188,7 +188,7 @@ public class ScrollchildPreset : MonoBehaviour
             {
 
                 GameObject g = NGUITools.AddChild(Pare_nt, prefab);
-                g.GetComponent<UISprite>().width = (int)(Pare_nt.GetComponentInParent<UIPanel>().width); prefab.GetComponent<Name_press_preset>().isclone = true;
+                g.GetComponent<UISprite>().width = (int)(Pare_nt.GetComponentInParent<UIPanel>().width); g.GetComponent<Name_press_preset>().isclone = true;
                 g.GetComponentInChildren<UILabel>().text = preset[i, 0];
             }
 

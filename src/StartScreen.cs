@@ -55,7 +55,7 @@ public class StartScreen : MonoBehaviour
 		PlayerPrefs.SetInt ("StartPurchase", 1);
 
 		if (textWait != null) {
-			StopCoroutine (FakeTimer ());
+			StopAllCoroutines ();
 		}
 		Application.LoadLevel(2);
 		Ad.CrossClicked -= NoAds;

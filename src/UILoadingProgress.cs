@@ -43,8 +43,9 @@ public class UILoadingProgress : MonoBehaviour
 	    var t = GetComponent<TweenScale>();
         var go = gameObject;
 
-	    // The handler is added before the reverse play so it runs when the closing tween ends,
-	    // firing onCancel and then destroying the object.
+	    // The show handler is dropped and this one added before the reverse play, so the closing
+	    // tween's end fires onCancel alone and then destroys the object.
+	    t.onFinished.Clear();
 	    EventDelegate.Add(t.onFinished, () =>
 	    {
 	        EventDelegate.Execute(onCancel);

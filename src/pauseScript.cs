@@ -16,6 +16,14 @@ public class pauseScript : MonoBehaviour
 		AMEvents.Ad.Interstitial.VideoFinished += OffPause;
 	}
 
+	void OnDestroy()
+	{ // Отписка от событий рекламы
+		AMEvents.Ad.Interstitial.Impression -= OnPause;
+		AMEvents.Ad.Interstitial.VideoImpression -= OnPause;
+		AMEvents.Ad.Interstitial.Finished -= OffPause;
+		AMEvents.Ad.Interstitial.VideoFinished -= OffPause;
+	}
+
 	public void OffPause()
 	{ // Включение / Выключение аудио файлов
 		for(int i = 0;i < listOfAudio.Count;i++)

@@ -13,11 +13,11 @@ public class playRec : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Starts playback of the recording and logs the click to analytics.
+	/// Steps the recording player on press and on release; the click is logged once, on press.
 	/// </summary>
-	void OnPress(){
+	void OnPress(bool isDown){
 		playerRec.GetComponent<PlayerRec> ().playrec ();
-		AnalytiAll.EventManager.ButtonClick ("PlayRecord");
+		if (isDown) AnalytiAll.EventManager.ButtonClick ("PlayRecord");
 	}
 
 }

@@ -120,7 +120,7 @@ public class ControlsTests : Scene
 	}
 
 	[Fact]
-	public void BackQuitsFromTheMenuOncePerHalfSecondAndReturnsFromAStartedScene ()
+	public void BackQuitsFromTheMenuOncePerPressAndReturnsFromAStartedScene ()
 	{
 		Engine.levels = new[] { "Start", "Menu", "Main", "Scene2" };
 		Application.LoadLevel(1);
@@ -132,8 +132,9 @@ public class ControlsTests : Scene
 		Input.SetKey(KeyCode.Escape, true);
 		Frames(20);
 		Assert.Single(log, l => l == "Log: Action Quit");
-		Frames(20);
-		Assert.Equal(2, log.Count(l => l == "Log: Action Quit"));
+		// Held past the half second it is still one press.
+		Frames(40);
+		Assert.Single(log, l => l == "Log: Action Quit");
 		Input.SetKey(KeyCode.Escape, false);
 		Assert.True(Engine.quitRequested);
 		UICamera.Notify(start, "OnClick", null);
@@ -160,17 +161,23 @@ public class ControlsTests : Scene
 	[Fact]
 	public void ShortcutsRaiseTheirEventsUnlessATextInputHasThem ()
 	{
-		int saves = 0;
-		KeyboardManager.KeyboardAction onSave = () => saves++;
+		int saves = 0, spaces = 0;
+		KeyboardManager.KeyboardAction onSave = () => saves++, onSpace = () => spaces++;
 		KeyboardManager.SavePressed += onSave;
+		KeyboardManager.SpacePressed += onSpace;
 		Add<KeyboardManager>(Obj("Keys")).Enabled = true;
 		Input.SetKey(KeyCode.LeftControl, true);
 		Tap(KeyCode.S);
 		InputField.Enabled = true;
 		Tap(KeyCode.S);
 		InputField.Enabled = false;
+		// A key held over several frames is one press.
+		Input.SetKey(KeyCode.S, true);
+		Input.SetKey(KeyCode.Space, true);
+		Frames(5);
 		KeyboardManager.SavePressed -= onSave;
-		Assert.Equal(1, saves);
+		KeyboardManager.SpacePressed -= onSpace;
+		Assert.Equal((2, 1), (saves, spaces));
 	}
 
 	[Fact]
@@ -248,7 +255,7 @@ public class ControlsTests : Scene
 		Assert.False(Engine.quitRequested);
 		loading.Close();
 		Seconds(0.3f);
-		Assert.Equal(1, cancelled);
+		Assert.Equal((1, 1), (shown, cancelled));
 		Assert.Null(GameObject.Find("Loading"));
 		Seconds(0.6f);
 		Tap(KeyCode.Escape);

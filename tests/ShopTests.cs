@@ -270,6 +270,9 @@ public class ShopTests : Scene
 		Assert.Equal("DE", Language(new[] { "EN", "DE" }, new[] { "DE" }));
 		Assert.Equal("RU", Language(new[] { "EN", "RU" }, new[] { "EN", "RU" }, SystemLanguage.Russian));
 		Assert.Equal("EN", Language(new[] { "EN", "RU" }, new[] { "EN", "RU" }, SystemLanguage.Unknown));
+		// A system language outside the build, and a build language the system list lacks.
+		Assert.Equal("EN", Language(new[] { "EN", "RU" }, new[] { "EN", "RU" }, SystemLanguage.German));
+		Assert.Equal("NL", Language(new[] { "EN", "NL" }, new[] { "NL" }));
 	}
 
 	[Fact]
