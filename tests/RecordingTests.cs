@@ -120,14 +120,15 @@ public class RecordingTests : Scene
 		// The button takes clicks again once its pressed state has ended.
 		Assert.True(button.GetComponent<BoxCollider>().enabled);
 		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
-		// A press while a long save is still being written leaves that save to finish alone.
+		// A press while a long mono save is still being written leaves that save to finish alone.
 		File.Delete(file);
-		button.GetComponent<SaveBtn>().playrc.clip = Tone(30f, 2);
+		button.GetComponent<SaveBtn>().playrc.clip = Tone(60f);
 		Click(button);
 		Seconds(0.9f);
 		Click(button);
 		Seconds(3f);
-		Assert.Equal(30 * 44100 * 2, ReadWav(Directory.GetFiles(Path.Combine(dir, "music"), "rec_*.wav").Single()).data.Length);
+		wav = ReadWav(Directory.GetFiles(Path.Combine(dir, "music"), "rec_*.wav").Single());
+		Assert.Equal((1, 88200, 2, 60 * 44100), (wav.channels, wav.byteRate, wav.blockAlign, wav.data.Length));
 	}
 
 	[Fact]
