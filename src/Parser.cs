@@ -106,16 +106,4 @@ public class Parser : MonoBehaviour {
 			Localization.language = build_languages[0];
 		}
 	}
-
-	private int GetLangIndex(string lang)
-	{
-		for (int i = 0; i < languages.Length; i++)
-		{
-			if (lang == languages[i])
-			{
-				return i;
-			}
-		}
-		return -1;
-	}
 }
