@@ -85,7 +85,7 @@ public class SavWav : MonoBehaviour {
 			 
 			int position = 0;
 			// Counts interleaved values, so 1000 stereo frames give 2000.
-			int total = (int)clip.samples * clip.channels;
+			int total = clip.samples * clip.channels;
 			try {
 			while (position < total) {	
 				
@@ -105,7 +105,7 @@ public class SavWav : MonoBehaviour {
 				ConvertAndWrite(buffer);
 				position += bufferSize;
 				if((int)(1000f*position/ total) % 20==0){
-					PathLabel.text= Path.GetFileNameWithoutExtension( path)+"\nProgress: "+Mathf.Clamp( 100f*(40960+position)/ (float)total, 0f, 100f).ToString("0")+"%";
+					PathLabel.text= Path.GetFileNameWithoutExtension( path)+"\nProgress: "+Mathf.Clamp( 100f*(40960+position)/ total, 0f, 100f).ToString("0")+"%";
 					yield return null;}
 				
 			}
@@ -146,8 +146,7 @@ public class SavWav : MonoBehaviour {
 		int rescaleFactor = 32767;
 		for(int i = 0; i<dataSource.Length; i++) {
 			intData[i] = (short) (dataSource[i] * rescaleFactor);
-			Byte[] byteArr = new byte[2];
-			byteArr = BitConverter.GetBytes(intData[i]);
+			Byte[] byteArr = BitConverter.GetBytes(intData[i]);
 			byteArr.CopyTo(bytesData, i * 2);
 		
 			
@@ -206,7 +205,7 @@ public class SavWav : MonoBehaviour {
 		this.fileStream.Write(datastring, 0, 4);
 		
 		// The data size is the file length minus the 44-byte header.
-		Byte[] subChunk2 = BitConverter.GetBytes(length - 44);
+		Byte[] subChunk2 = BitConverter.GetBytes(length - headerSize);
 		this.fileStream.Write(subChunk2, 0, 4);
 	}
 	
