@@ -22,9 +22,9 @@ public class SaveWav : MonoBehaviour {
 	private FileStream fileStream = null;
 
 	private string pathOut;
-	private string path2;
-	private string name;
-	private string filename = string.Empty;
+	private string fullPath;
+	private string fileName;
+	private string folder = string.Empty;
 
 	void Start ()
 	{
@@ -51,9 +51,9 @@ public class SaveWav : MonoBehaviour {
 				pathOut = savePath;
 			}
 			//combine path
-			path2 = CombinePath (savePath);
-			if (path2 != "null") {
-				StartCoroutine (SaveAudioFileRoutine(clip, path2));
+			fullPath = CombinePath (savePath);
+			if (fullPath != "null") {
+				StartCoroutine (SaveAudioFileRoutine(clip, fullPath));
 			}
 			// This runs as soon as the coroutine starts; the file is still being written over
 			// later frames.
@@ -70,45 +70,45 @@ public class SaveWav : MonoBehaviour {
 	{
 		//combine parth with full file name
 		Debug.Log (path);
-		name = path;
+		fileName = path;
 		//We need get path for custom android devices
 		//extSdCard/
 		if (Directory.Exists ("/storage/extSdCard/")) {
-			filename = "/storage/extSdCard/";
-			filename += "music/";
+			folder = "/storage/extSdCard/";
+			folder += "music/";
 		}
 		//storage/sdcard0/
 		if (Directory.Exists ("/storage/sdcard0/")) {
-			filename = "/storage/sdcard0/";
-			filename += "music/";
+			folder = "/storage/sdcard0/";
+			folder += "music/";
 		}
 		//storage/sdcard1/
 		if (Directory.Exists ("/storage/sdcard1/")) {
-			filename = "/storage/sdcard1/";
-			filename += "music/";
+			folder = "/storage/sdcard1/";
+			folder += "music/";
 		}
 		//sdcard/
 		if (Directory.Exists ("/sdcard/")) {
-			filename = "/sdcard/";
-			filename += "music/";
+			folder = "/sdcard/";
+			folder += "music/";
 		}
 
 		//default path
-		if (filename == string.Empty) {
-			filename = Application.persistentDataPath;
-			Directory.CreateDirectory(filename + "/music/");
-			filename += "/music/";
-			if (!Directory.Exists (filename)) {
-				Directory.CreateDirectory (filename);
+		if (folder == string.Empty) {
+			folder = Application.persistentDataPath;
+			Directory.CreateDirectory(folder + "/music/");
+			folder += "/music/";
+			if (!Directory.Exists (folder)) {
+				Directory.CreateDirectory (folder);
 			}
 		}
-		path = Path.Combine (filename, name);
+		path = Path.Combine (folder, fileName);
 		// Cleared so the next call probes the storage roots again instead of reusing this path.
-		filename = string.Empty;
+		folder = string.Empty;
 		// Ensures the music folder exists for the card roots, which are not created above.
-		string details = System.IO.Directory.GetParent(path).FullName;
-		if(!Directory.Exists(details))
-			Directory.CreateDirectory(details);
+		string parentFolder = System.IO.Directory.GetParent(path).FullName;
+		if(!Directory.Exists(parentFolder))
+			Directory.CreateDirectory(parentFolder);
 		return path;
 	}
 
@@ -124,8 +124,8 @@ public class SaveWav : MonoBehaviour {
 			return "/sdcard/";
 		}
 		else {
-			// GetAndroidMemoryCardPath returns the first match in a different order and returns
-			// empty when no root exists.
+			// No card root: empty. CombinePath probes the same roots in another order, the last
+			// match winning.
 			return string.Empty;
 		}
 	}
@@ -155,7 +155,7 @@ public class SaveWav : MonoBehaviour {
 		int position = 0;
 		// total counts interleaved values over all channels; GetData takes its offset in frames,
 		// hence position / channels.
-		int total = (int)(clip.samples * clip.channels);
+		int total = clip.samples * clip.channels;
 		try {
 		while (position < total)
 		{
@@ -177,7 +177,7 @@ public class SaveWav : MonoBehaviour {
 			{
 				// Example: position 2048, total 204800 gives 100 × (40960 + 2048) / 204800 = 21%,
 				// clamped to 0–100.
-				progress = Mathf.Clamp(100f * (40960 + position) / (float)total, 0.0f, 100.0f);
+				progress = Mathf.Clamp(100f * (40960 + position) / total, 0.0f, 100.0f);
 				savepath.GetComponent<UILabel>().text = "Progress: " + Mathf.Floor(progress) + "%";
 				// The routine yields only when the per-mille value is a multiple of 20; other
 				// chunks are written in the same frame.
@@ -220,8 +220,7 @@ public class SaveWav : MonoBehaviour {
 		{
 			// Scales floats in -1..1 to signed 16-bit PCM.
 			intData[i] = (short)(dataSource[i] * rescaleFactor);
-			Byte[] byteArr = new Byte[2];
-			byteArr = BitConverter.GetBytes(intData[i]);
+			Byte[] byteArr = BitConverter.GetBytes(intData[i]);
 			byteArr.CopyTo(bytesData, i * 2);
 		}
 		fileStream.Write(bytesData, 0, bytesData.Length);
