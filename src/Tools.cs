@@ -11,10 +11,10 @@ public static class Tools  // Extension Class
     public static void HexToColor(this ref Color c, string hex)
     {
         hex = hex.Replace("#", string.Empty);
-        int v = int.Parse(hex.Substring(0, 2), NumberStyles.AllowHexSpecifier);
-        int v2 = int.Parse(hex.Substring(2, 2), NumberStyles.AllowHexSpecifier);
-        int v3 = int.Parse(hex.Substring(4, 2), NumberStyles.AllowHexSpecifier);
-        c = new Color(v / 255f, v2 / 255f, v3 / 255f, 1f);
+        int r = int.Parse(hex.Substring(0, 2), NumberStyles.AllowHexSpecifier);
+        int g = int.Parse(hex.Substring(2, 2), NumberStyles.AllowHexSpecifier);
+        int b = int.Parse(hex.Substring(4, 2), NumberStyles.AllowHexSpecifier);
+        c = new Color(r / 255f, g / 255f, b / 255f, 1f);
     }
     /// <summary>
     /// Sets the object and then every descendant recursively to the same state, so children
