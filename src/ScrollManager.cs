@@ -68,8 +68,8 @@ public class ScrollManager : MonoBehaviour
     /// NGUI sends true on pointer enter and false on exit. Update reads the wheel only while this
     /// is true.
     /// </summary>
-    void OnHover(bool status1)
+    void OnHover(bool isOver)
     {
-        status = status1;
+        status = isOver;
     }
 }
