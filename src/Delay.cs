@@ -89,9 +89,9 @@ public class Delay : SoundEffect {
 	public void SetDelay(float delay) {
 		// delay is a fraction of maxDelay. For example, 0.5 with bufferSize 48000 gives 6000
 		// samples. Only an actual change clears the buffers.
-		int tempVar = (int)(delay * bufferSize/4f);
-		if (delaySamples != tempVar) {
-			delaySamples = tempVar;
+		int samples = (int)(delay * bufferSize/4f);
+		if (delaySamples != samples) {
+			delaySamples = samples;
 			Reset();
 		}
 	}
