@@ -103,8 +103,7 @@ public class BackButton : MonoBehaviour
 			// The flag is set before the action runs and cleared 0.5 s later, so Escape pressed
 			// again within that time fires no second action.
 			wasCalled = true;
-            Action temp = onBackPressed [onBackPressed.Count - 1];
-			temp ();
+            onBackPressed [onBackPressed.Count - 1] ();
 			Invoke("SetWasCalledFalse", 0.5f);
         }
         catch (NullReferenceException)
