@@ -74,16 +74,16 @@ public class Parser : MonoBehaviour {
 
 	private void SetLanguages()
 	{
-		List<string> debug = new List<string> ();
+		List<string> unavailable = new List<string> ();
 		for (int i = 0; i < build_languages.Count; i++) {
 			if(!avaliable_languages.Contains(build_languages[i]))
 			{
 				Debug.LogError("MAD TEMPLATE WARNING: Language " + build_languages[i] + " is not avaliable for this project");
-				debug.Add(build_languages[i]);
+				unavailable.Add(build_languages[i]);
 			}
 		}
 		// Removal happens after the scan so the list is not shrunk while it is indexed.
-		foreach (string lang in debug)
+		foreach (string lang in unavailable)
 		{
 			build_languages.Remove (lang);
 		}
