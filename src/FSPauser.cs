@@ -9,7 +9,7 @@ public class FSPauser : MonoBehaviour
     public GameObject playb;
     public GameObject FSLbl;
     public UIButton FSFon;
-    int p;
+    int playBeforeStop;
     // Use this for initialization
     void Start()
     {
@@ -22,8 +22,8 @@ public class FSPauser : MonoBehaviour
     public void AllStart()
     {
         PlayerPrefs.SetInt("FSPaused", 0);
-        // p is 1 only when "play" was 1 and audio was playing at the last AllStop.
-        if (p == 1)
+        // playBeforeStop is 1 only when "play" was 1 and audio was playing at the last AllStop.
+        if (playBeforeStop == 1)
             PlayerPrefs.SetInt("play", 1);
 
         FSLbl.SetActive(false);
@@ -34,11 +34,11 @@ public class FSPauser : MonoBehaviour
 
         if (playb.GetComponent<AudioSource>().isPlaying)
         {
-            p = PlayerPrefs.GetInt("play");
+            playBeforeStop = PlayerPrefs.GetInt("play");
             PlayerPrefs.SetInt("play", 0);
         }
         else
-            p = 0;
+            playBeforeStop = 0;
         FSLbl.SetActive(true);
     }
 }
