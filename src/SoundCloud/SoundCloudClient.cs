@@ -142,28 +142,25 @@ namespace SoundCloud
             {
                 try
                 {
-                    var s = raw;
-
-
                     // Fields are cut out by plain text search, not a JSON parser, so the first
                     // match wins; "uri\":\"" also matches inside "avatar_uri" or similar keys if
                     // they come earlier in the text.
-                    var userName = Substring(s[0], "username\":\"", "\"");
-                    var userUri = Substring(s[0], "uri\":\"", "\"");
-                    var avatar = Substring(s[0], "avatar_url\":\"", "\"");
-                    var country = Substring(s[0], "country\":\"", "\"");
-                    var description = Substring(s[0], "description\":\"", "\"");
-                    var city = Substring(s[0], "city\":\"", "\"");
+                    var userName = Substring(raw[0], "username\":\"", "\"");
+                    var userUri = Substring(raw[0], "uri\":\"", "\"");
+                    var avatar = Substring(raw[0], "avatar_url\":\"", "\"");
+                    var country = Substring(raw[0], "country\":\"", "\"");
+                    var description = Substring(raw[0], "description\":\"", "\"");
+                    var city = Substring(raw[0], "city\":\"", "\"");
                     // Numeric values end at the next comma, so a count that is the last field
                     // before "}" would take the brace too and make Convert.ToInt32 throw, which
                     // drops into the catch.
-                    var followers = Substring(s[0], "followers_count\":", ",");
-                    var followings = Substring(s[0], "followings_count\":", ",");
+                    var followers = Substring(raw[0], "followers_count\":", ",");
+                    var followings = Substring(raw[0], "followings_count\":", ",");
 
                     // An empty Substring result (key not found) makes Convert.ToInt32 throw a
                     // FormatException, so a profile without these keys parses as the empty user.
-                    var trackCount = Convert.ToInt32(Substring(s[0], "track_count\":", ","));
-                    var playlistCount = Convert.ToInt32(Substring(s[0], "playlist_count\":", ","));
+                    var trackCount = Convert.ToInt32(Substring(raw[0], "track_count\":", ","));
+                    var playlistCount = Convert.ToInt32(Substring(raw[0], "playlist_count\":", ","));
                     SoundCloudTrack[] tracks;
                     SoundCloudPlaylist[] playlists;
                     // The list responses are only parsed when the profile reports a positive
@@ -171,7 +168,7 @@ namespace SoundCloud
                     // they hold data.
                     if (trackCount > 0)
                     {
-                        tracks = ParseTracks(s[1]);
+                        tracks = ParseTracks(raw[1]);
                     }
                     else
                     {
@@ -180,7 +177,7 @@ namespace SoundCloud
 
                     if (playlistCount > 0)
                     {
-                        playlists = ParsePlaylists(s[2]);
+                        playlists = ParsePlaylists(raw[2]);
                     }
                     else
                     {
@@ -202,12 +199,12 @@ namespace SoundCloud
                 // Each track is the text between "{\"kind\"" and the next "monetization_model", so
                 // a track object lacking that key swallows the following track up to its marker.
                 var strings = Substrings(rawTracks, "{\"kind\"", "monetization_model");
-                var l = new SoundCloudTrack[strings.Length];
+                var tracks = new SoundCloudTrack[strings.Length];
                 for (var i = 0; i < strings.Length; i++)
                 {
-                    l[i] = SoundCloudTrack.Parse(strings[i]);
+                    tracks[i] = SoundCloudTrack.Parse(strings[i]);
                 }
-                return l;
+                return tracks;
             }
 
             private static SoundCloudPlaylist[] ParsePlaylists(string rawPlaylists)
@@ -305,12 +302,12 @@ namespace SoundCloud
             private static SoundCloudTrack[] ParseTracks(string rawTracks)
             {
                 var strings = Substrings(rawTracks, "{\"kind\"", "monetization_model");
-                var l = new SoundCloudTrack[strings.Length];
+                var tracks = new SoundCloudTrack[strings.Length];
                 for (var i = 0; i < strings.Length; i++)
                 {
-                    l[i] = SoundCloudTrack.Parse(strings[i]);
+                    tracks[i] = SoundCloudTrack.Parse(strings[i]);
                 }
-                return l;
+                return tracks;
             }
 
 
@@ -679,14 +676,13 @@ namespace SoundCloud
                 return string.Empty;
             }
 
-            var l = startIdx + left.Length;
-            var endIdx = str.IndexOf(right, l, comparsion);
+            var valueStart = startIdx + left.Length;
+            var endIdx = str.IndexOf(right, valueStart, comparsion);
             if (endIdx == -1)
             {
                 return string.Empty;
             }
-            var c = endIdx - l;
-            return str.Substring(l, c);
+            return str.Substring(valueStart, endIdx - valueStart);
         }
 
         /// <summary>
@@ -705,15 +701,14 @@ namespace SoundCloud
                     break;
                 }
 
-                var l = leftIndex + left.Length;
-                var rightIndex = str.IndexOf(right, l, comparsion);
+                var valueStart = leftIndex + left.Length;
+                var rightIndex = str.IndexOf(right, valueStart, comparsion);
                 if (rightIndex == -1)
                 {
                     break;
                 }
 
-                var c = rightIndex - l;
-                strings.Add(str.Substring(l, c));
+                strings.Add(str.Substring(valueStart, rightIndex - valueStart));
                 currentIndex = rightIndex + right.Length;
             }
             return strings.ToArray();
