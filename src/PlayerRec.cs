@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class PlayerRec : MonoBehaviour {
 	// Bool для перемотки вперед
-	bool rul;
+	bool rewindingUp;
 
 	// Bool для перемотки назад
-	bool rdl;
+	bool rewindingDown;
 
 	bool ipress;
 
@@ -42,14 +42,14 @@ public class PlayerRec : MonoBehaviour {
 	// Bool для кнопки Stop для двух состоянии нажата и отпущена
 	bool stopbool;
 
-	bool isplaybool;
+	bool wasPlaying;
 
 	// Bool для ключа S для двух состоянии нажата и отпущена
 	bool KeyS;
 	
 	bool sbool;
 	bool lsbool;
-	bool statuslog;
+	bool seeking;
 	//Переменные минуты и секунды
 	string min;
 	string sec;
@@ -72,7 +72,7 @@ public class PlayerRec : MonoBehaviour {
 	public GameObject PlayRecord;
 	public bool visible;
 	// Фиксированный шаг для перемотки вперед или назад
-	private float fl = 0.1f;
+	private float rewindStep = 0.1f;
 
 	// Use this for initialization
 	void Start () {
@@ -93,14 +93,14 @@ public class PlayerRec : MonoBehaviour {
 
 	void Update () {
 		//Перемотка вперед
-		if (rul == true&&PlayRecord.GetComponent<AudioSource> ().time + fl <= PlayRecord.GetComponent<AudioSource> ().clip.length) {
-			PlayRecord.GetComponent<AudioSource> ().time += fl;
+		if (rewindingUp == true&&PlayRecord.GetComponent<AudioSource> ().time + rewindStep <= PlayRecord.GetComponent<AudioSource> ().clip.length) {
+			PlayRecord.GetComponent<AudioSource> ().time += rewindStep;
 			status.GetComponent<UISlider> ().value = Mathf.Clamp(100 / PlayRecord.GetComponent<AudioSource> ().clip.length
 				* PlayRecord.GetComponent<AudioSource>().time / 100,0.0f,1.0f);
 		}
 		//Перемотка назад
-		if (rdl == true&&PlayRecord.GetComponent<AudioSource>().time - fl > 0.0f) {
-			PlayRecord.GetComponent<AudioSource>().time -= fl;
+		if (rewindingDown == true&&PlayRecord.GetComponent<AudioSource>().time - rewindStep > 0.0f) {
+			PlayRecord.GetComponent<AudioSource>().time -= rewindStep;
 			status.GetComponent<UISlider> ().value = Mathf.Clamp(100 / PlayRecord.GetComponent<AudioSource>().clip.length
 				* PlayRecord.GetComponent<AudioSource>().time / 100,0.0f,1.0f);
 		}
@@ -120,12 +120,12 @@ public class PlayerRec : MonoBehaviour {
 		if(PlayRecord.GetComponent<AudioSource>().clip != null&&updatebool == true)
 		{
 			//Обновление времени и котрол трека
-			if(statuslog == false&&PlayRecord.GetComponent<AudioSource>().isPlaying == true)
+			if(seeking == false&&PlayRecord.GetComponent<AudioSource>().isPlaying == true)
 			{
 				status.GetComponent<UISlider> ().value =  Mathf.Clamp(100 / PlayRecord.GetComponent<AudioSource>().clip.length
 					* PlayRecord.GetComponent<AudioSource>().time / 100,0.0f,1.0f);
 			}
-			if(statuslog == true&&PlayRecord.GetComponent<AudioSource>().isPlaying == false)
+			if(seeking == true&&PlayRecord.GetComponent<AudioSource>().isPlaying == false)
 			{
 				PlayRecord.GetComponent<AudioSource> ().time = Mathf.Clamp (status.GetComponent<UISlider> ().value *
 					PlayRecord.GetComponent<AudioSource> ().clip.length, 0.0f, PlayRecord.GetComponent<AudioSource> ().clip.length - 0.01f);
@@ -245,22 +245,22 @@ public class PlayerRec : MonoBehaviour {
 	{
 		Debug.Log(PlayRecord.GetComponent<AudioSource>().clip.length+"+" + PlayRecord.GetComponent<AudioSource>().time);
 		// Если не перематываем
-		if (rul == false) {
+		if (rewindingUp == false) {
 			//Перематывается вперед	
-		rul = true;
+		rewindingUp = true;
 			// Меняем спрайт на кнопку pressed
 			PlayRecord.transform.GetChild(2).GetComponent<UISprite> ().spriteName = "player_fwd_pressed@3x";
 		if (PlayRecord.GetComponent<AudioSource> ().isPlaying == true) {
 				PlayRecord.GetComponent<AudioSource> ().Pause ();
-			isplaybool = true;
+			wasPlaying = true;
 			}
 			// Если нажатия прекратилось
-		}else if(rul == true) {
-			rul = false;
+		}else if(rewindingUp == true) {
+			rewindingUp = false;
 			PlayRecord.transform.GetChild(2).GetComponent<UISprite> ().spriteName = "player_fwd@3x";
-				if (isplaybool == true) {
+				if (wasPlaying == true) {
 					PlayRecord.GetComponent<AudioSource> ().Play ();
-				isplaybool = false;
+				wasPlaying = false;
 				}
 		}
 	}
@@ -268,38 +268,38 @@ public class PlayerRec : MonoBehaviour {
 	public void RewindDownWorke()
 	{
 		// Если не перематываем
-		if (rdl == false) {
+		if (rewindingDown == false) {
 			//Перематываем назад
-			rdl = true;
+			rewindingDown = true;
 			if (PlayRecord.GetComponent<AudioSource> ().isPlaying == true) {
 				PlayRecord.GetComponent<AudioSource> ().Pause ();
-				isplaybool = true;
+				wasPlaying = true;
 			}
 			PlayRecord.transform.GetChild(0).GetComponent<UISprite> ().spriteName = "player_bck_pressed@3x";
-		}else if(rdl == true) {	
+		}else if(rewindingDown == true) {	
 			// Вернулось на прежнее место - нажатия прекратилось
 			PlayRecord.transform.GetChild(0).GetComponent<UISprite> ().spriteName = "player_bck@3x";
-			rdl = false;
-			if (isplaybool == true) {
+			rewindingDown = false;
+			if (wasPlaying == true) {
 				PlayRecord.GetComponent<AudioSource> ().Play ();
-				isplaybool = false;
+				wasPlaying = false;
 			}
 		}
 	}
 
 	public void LineTime()
 	{
-		if (statuslog == false) {
+		if (seeking == false) {
 			if (PlayRecord.GetComponent<AudioSource> ().isPlaying == true) {
 				PlayRecord.GetComponent<AudioSource> ().Pause ();
-				isplaybool = true;
+				wasPlaying = true;
 			}
-			statuslog = true;
-		}else if(statuslog == true) {
-			statuslog = false;
-				if (isplaybool == true) {
+			seeking = true;
+		}else if(seeking == true) {
+			seeking = false;
+				if (wasPlaying == true) {
 					PlayRecord.GetComponent<AudioSource> ().Play ();
-				isplaybool = false;
+				wasPlaying = false;
 				}
 		}	
 	}
