@@ -9,19 +9,19 @@ public class UpDateStatus : MonoBehaviour {
 	public GameObject play;
 	public GameObject TimeLine;
 	public GameObject player;
-	bool statuslog;
-	bool isplaybool;
-	bool rul;
-	bool rdl;
+	bool seeking;
+	bool wasPlaying;
+	bool rewindingUp;
+	bool rewindingDown;
 	bool stopbool;
 	/// <summary>
 	/// Seek step in seconds, applied once per frame while a rewind button is held.
 	/// </summary>
-	float fl = 0.1f;
+	float rewindStep = 0.1f;
 	// Use this for initialization
 	void Start () {
-		statuslog = false;
-		isplaybool = false;
+		seeking = false;
+		wasPlaying = false;
 	}
 	
 	// Update is called once per frame
@@ -34,19 +34,19 @@ public class UpDateStatus : MonoBehaviour {
 		
 		// While the timeline is held and playback is paused, the slider sets the position. It
 		// stays 0.01 s short of the clip end.
-		if (play.GetComponent<AudioSource> ().clip && statuslog && !play.GetComponent<AudioSource>().isPlaying) {
+		if (play.GetComponent<AudioSource> ().clip && seeking && !play.GetComponent<AudioSource>().isPlaying) {
 			play.GetComponent<AudioSource> ().time = Mathf.Clamp (TimeLine.GetComponent<UISlider>().value*play.GetComponent<AudioSource> ().clip.length, 0f, play.GetComponent<AudioSource>().clip.length-0.01f);	
 		}
 
 		//Rewind
-		if (rul && play.GetComponent<AudioSource>().time + fl <= play.GetComponent<AudioSource>().clip.length) {
+		if (rewindingUp && play.GetComponent<AudioSource>().time + rewindStep <= play.GetComponent<AudioSource>().clip.length) {
 			// Steps 0.1 s per frame, so at 60 fps that is 6 s of audio per second. The slider
 			// formula reduces to time/length.
-			play.GetComponent<AudioSource> ().time += fl;
+			play.GetComponent<AudioSource> ().time += rewindStep;
 			TimeLine.GetComponent<UISlider>().value = Mathf.Clamp(100f/play.GetComponent<AudioSource> ().clip.length*play.GetComponent<AudioSource>().time/100f,0f, 1f);
 		}
-		if (rdl && play.GetComponent<AudioSource>().time  - fl > 0) {	
-			play.GetComponent<AudioSource> ().time -= fl;
+		if (rewindingDown && play.GetComponent<AudioSource>().time  - rewindStep > 0) {	
+			play.GetComponent<AudioSource> ().time -= rewindStep;
 			TimeLine.GetComponent<UISlider>().value =Mathf.Clamp(100f/play.GetComponent<AudioSource> ().clip.length*play.GetComponent<AudioSource>().time/100f,0f, 1f);
 		}
 	}
@@ -57,18 +57,18 @@ public class UpDateStatus : MonoBehaviour {
 	/// </summary>
 	public void TimeLineNow(bool pressed) {
 		Debug.Log ("TL");
-		if (!statuslog) {
+		if (!seeking) {
 			if(play.GetComponent<AudioSource> ().isPlaying){
 				play.GetComponent<AudioSource> ().Pause ();
-				isplaybool =true;
+				wasPlaying =true;
 			}
-			statuslog = true;
+			seeking = true;
 		}
-		else if (statuslog) {
-			statuslog = false;
-			if(isplaybool){
+		else if (seeking) {
+			seeking = false;
+			if(wasPlaying){
 				play.GetComponent<AudioSource> ().Play ();
-				isplaybool =false;
+				wasPlaying =false;
 			}
 			
 		}
@@ -79,41 +79,41 @@ public class UpDateStatus : MonoBehaviour {
 	/// resumes if this press paused.
 	/// </summary>
 	public void RewindUpWorke(){
-		if (!rul) {
-			rul = true;
+		if (!rewindingUp) {
+			rewindingUp = true;
 			player.transform.GetChild (2).GetComponent<UISprite> ().spriteName = "player_rwd2_btn_pressed@3x";
 			if(play.GetComponent<AudioSource>().isPlaying){
 				play.GetComponent<AudioSource> ().Pause ();
-				isplaybool =true;
+				wasPlaying =true;
 			}
 		}
-		else if (rul) {
-			rul = false;
+		else if (rewindingUp) {
+			rewindingUp = false;
 			player.transform.GetChild (2).GetComponent<UISprite> ().spriteName = "player_rwd2_btn@3x";
-			if(isplaybool){
+			if(wasPlaying){
 				play.GetComponent<AudioSource> ().Play ();
-				isplaybool =false;
+				wasPlaying =false;
 			}
 			
 
 		}
 	}
 	public void RewindDownWorke(){
-		if (!rdl) {
-			rdl = true;	
+		if (!rewindingDown) {
+			rewindingDown = true;	
 			if(play.GetComponent<AudioSource>().isPlaying){
 				play.GetComponent<AudioSource> ().Pause ();
-				isplaybool =true;
+				wasPlaying =true;
 			}
 			player.transform.GetChild (3).GetComponent<UISprite> ().spriteName = "player_rwd1_btn_pressed@3x";
 		}
 		
-		else if (rdl) {
+		else if (rewindingDown) {
 			player.transform.GetChild (3).GetComponent<UISprite> ().spriteName = "player_rwd1_btn@3x";
-			rdl = false;
-			if(isplaybool){
+			rewindingDown = false;
+			if(wasPlaying){
 				play.GetComponent<AudioSource> ().Play ();
-				isplaybool =false;
+				wasPlaying =false;
 			}
 			
 		}
