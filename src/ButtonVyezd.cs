@@ -2,19 +2,19 @@ using UnityEngine;
 
 public class ButtonVyezd : MonoBehaviour {
 	public Vyezd vyezd;
-	private bool fi;
+	private bool isIn;
 
 	/// <summary>
-	/// fi starts false, so the first click calls StartZaezd and the next calls StartVyezd.
+	/// isIn starts false, so the first click calls StartZaezd and the next calls StartVyezd.
 	/// </summary>
 	void OnClick(){
-		if (fi) {
-			fi = !fi;
+		if (isIn) {
+			isIn = !isIn;
 			vyezd.StartVyezd();
 			GetComponent<UISprite> ().spriteName = "left_button";
 		}
 		else {
-			fi = !fi;
+			isIn = !isIn;
 			vyezd.StartZaezd();
 			GetComponent<UISprite> ().spriteName = "right_button";
 		}
